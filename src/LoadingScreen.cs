@@ -1,0 +1,12 @@
+using UnityEngine;
+using UnityEngine.UI;
+using UI.DialogControllers;
+using UI.ThreeDimensional;
+using SeltaRia.Attributes;
+
+/// <summary>
+/// Dialog with no behavior beyond its base controller.
+/// </summary>
+public class LoadingScreen : BaseDialogController
+    {
+    }

@@ -1,0 +1,5 @@
+using UnityEngine.AI;
+
+public class ObstacleDamageHandler : BaseDamageHandler
+{
+}

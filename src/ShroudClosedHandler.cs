@@ -1,0 +1,3 @@
+// ReSharper disable once CheckNamespace
+
+public delegate void ShroudClosedHandler(Shroud shroud);

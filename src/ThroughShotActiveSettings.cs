@@ -1,0 +1,7 @@
+public class ThroughShotActiveSettings : ActiveAbilitySettings
+{
+    /// <summary>
+    /// Bullet fired once when the ability is activated.
+    /// </summary>
+    public BaseWeaponMotor.SpecialBulletParams specialBullet;
+}
