@@ -1,0 +1,28 @@
+// Stand-in for Lean Touch's LeanFinger: one finger (here the mouse, index 0) with its screen positions and age.
+using UnityEngine;
+
+namespace Lean.Touch
+{
+    public class LeanFinger
+    {
+        public int Index;
+        /// <summary>Seconds since the finger went down.</summary>
+        public float Age;
+        /// <summary>Held down this frame.</summary>
+        public bool Set;
+        public bool LastSet;
+        /// <summary>Released with little movement within LeanTouch.TapThreshold seconds.</summary>
+        public bool Tap;
+        public int TapCount;
+        public bool StartedOverGui;
+        public Vector2 StartScreenPosition;
+        public Vector2 LastScreenPosition;
+        public Vector2 ScreenPosition;
+
+        public bool Down => Set && !LastSet;
+        public bool Up => !Set && LastSet;
+        public Vector2 ScreenDelta => ScreenPosition - LastScreenPosition;
+        public Vector2 ScaledDelta => ScreenDelta * LeanTouch.ScalingFactor;
+        public Vector2 SwipeScreenDelta => ScreenPosition - StartScreenPosition;
+    }
+}

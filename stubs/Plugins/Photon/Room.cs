@@ -1,0 +1,72 @@
+// Stand-in for Photon PUN classic's RoomInfo/Room/RoomOptions/TypedLobby: the local offline room and its settings.
+using ExitGames.Client.Photon;
+
+public class RoomInfo
+{
+    public string Name { get; }
+    public Hashtable CustomProperties { get; } = new Hashtable();
+    public int MaxPlayers { get; set; }
+    public bool IsOpen { get; set; } = true;
+    public bool IsVisible { get; set; } = true;
+    public virtual int PlayerCount { get; }
+
+    public RoomInfo(string name, Hashtable properties)
+    {
+        Name = name;
+        CustomProperties.Merge(properties);
+    }
+}
+
+public class Room : RoomInfo
+{
+    public string[] PropertiesListedInLobby { get; set; } = new string[0];
+
+    /// <summary>Offline the room holds only the local player.</summary>
+    public override int PlayerCount => 1;
+
+    public Room(string roomName, RoomOptions options)
+        : base(roomName, options?.CustomRoomProperties)
+    {
+        if (options == null) return;
+        MaxPlayers = options.MaxPlayers;
+        IsOpen = options.IsOpen;
+        IsVisible = options.IsVisible;
+        if (options.CustomRoomPropertiesForLobby != null) PropertiesListedInLobby = options.CustomRoomPropertiesForLobby;
+    }
+
+    /// <summary>Merges the properties (a null value removes its key) and calls OnPhotonCustomRoomPropertiesChanged(Hashtable).</summary>
+    public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
+    {
+        if (propertiesToSet == null) return;
+        foreach (var kv in propertiesToSet)
+        {
+            if (kv.Value == null) CustomProperties.Remove(kv.Key);
+            else CustomProperties[kv.Key] = kv.Value;
+        }
+        PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
+    }
+
+    public override string ToString() => string.Format("Room: '{0}' {1},{2} {3}/{4} players.", Name,
+        IsVisible ? "visible" : "hidden", IsOpen ? "open" : "closed", PlayerCount, MaxPlayers);
+}
+
+public class RoomOptions
+{
+    public byte MaxPlayers;
+    public bool IsOpen = true;
+    public bool IsVisible = true;
+    public Hashtable CustomRoomProperties;
+    public string[] CustomRoomPropertiesForLobby = new string[0];
+    public int PlayerTtl;
+    public int EmptyRoomTtl;
+}
+
+public class TypedLobby
+{
+    public string Name;
+    public LobbyType Type;
+    public static readonly TypedLobby Default = new TypedLobby();
+
+    public TypedLobby() { Name = ""; Type = LobbyType.Default; }
+    public TypedLobby(string name, LobbyType type) { Name = name; Type = type; }
+}

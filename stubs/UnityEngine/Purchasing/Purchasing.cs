@@ -1,0 +1,195 @@
+// Stand-in for Unity IAP (UnityEngine.Purchasing): lists the products the game asks for, priced from catalog.json;
+// every purchase answers failed (unpaid) unless a test calls StandInStore.PayNextPurchase = true.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Text.Json;
+
+namespace UnityEngine.Purchasing
+{
+    public enum ProductType { Consumable, NonConsumable, Subscription }
+
+    public enum PurchaseProcessingResult { Complete, Pending }
+
+    public enum PurchaseFailureReason { PurchasingUnavailable, ExistingPurchasePending, ProductUnavailable, SignatureInvalid, UserCancelled, PaymentDeclined, DuplicateTransaction, Unknown }
+
+    public enum InitializationFailureReason { PurchasingUnavailable, NoProductsAvailable, AppNotKnown }
+
+    public interface IStoreListener
+    {
+        void OnInitializeFailed(InitializationFailureReason error);
+        PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
+        void OnPurchaseFailed(Product i, PurchaseFailureReason p);
+        void OnInitialized(IStoreController controller, IExtensionProvider extensions);
+    }
+
+    public interface IStoreController
+    {
+        ProductCollection products { get; }
+        void InitiatePurchase(Product product);
+        void InitiatePurchase(string productId);
+        void ConfirmPendingPurchase(Product product);
+    }
+
+    public interface IStoreExtension { }
+
+    public interface IAppleExtensions : IStoreExtension { void RestoreTransactions(Action<bool> callback); }
+
+    public interface IExtensionProvider { T GetExtension<T>() where T : IStoreExtension; }
+
+    public interface IPurchasingModule { }
+
+    public class StandardPurchasingModule : IPurchasingModule
+    {
+        private static readonly StandardPurchasingModule _instance = new StandardPurchasingModule();
+
+        public static StandardPurchasingModule Instance() { return _instance; }
+    }
+
+    public class ConfigurationBuilder
+    {
+        internal readonly List<ProductDefinition> _products = new List<ProductDefinition>();
+
+        public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
+
+        public HashSet<ProductDefinition> products { get { return new HashSet<ProductDefinition>(_products); } }
+
+        public ConfigurationBuilder AddProduct(string id, ProductType type)
+        {
+            if (_products.Find(p => p.id == id) == null) _products.Add(new ProductDefinition(id, type));
+            return this;
+        }
+    }
+
+    public class PayoutDefinition
+    {
+        public double quantity { get; internal set; }
+        public string data { get; internal set; } = "";
+    }
+
+    public class ProductDefinition
+    {
+        public ProductDefinition(string id, ProductType type) { this.id = id; storeSpecificId = id; this.type = type; }
+
+        public string id { get; private set; }
+        public string storeSpecificId { get; private set; }
+        public ProductType type { get; private set; }
+        public PayoutDefinition payout { get; internal set; }
+    }
+
+    public class ProductMetadata
+    {
+        public string localizedPriceString { get; internal set; } = "";
+        public string localizedTitle { get; internal set; } = "";
+        public string localizedDescription { get; internal set; } = "";
+        public string isoCurrencyCode { get; internal set; } = "";
+        public decimal localizedPrice { get; internal set; }
+    }
+
+    public class Product
+    {
+        internal Product(ProductDefinition definition, ProductMetadata metadata, bool available)
+        {
+            this.definition = definition; this.metadata = metadata; availableToPurchase = available;
+        }
+
+        public ProductDefinition definition { get; private set; }
+        public ProductMetadata metadata { get; private set; }
+        public bool availableToPurchase { get; private set; }
+        public string transactionID { get; internal set; }
+        public string receipt { get; internal set; }
+        public bool hasReceipt { get { return !string.IsNullOrEmpty(receipt); } }
+    }
+
+    public class ProductCollection
+    {
+        internal ProductCollection(Product[] all) { this.all = all; }
+
+        public Product[] all { get; private set; }
+
+        public Product WithID(string id) { return Array.Find(all, p => p.definition.id == id); }
+    }
+
+    public class PurchaseEventArgs
+    {
+        internal PurchaseEventArgs(Product p) { purchasedProduct = p; }
+
+        public Product purchasedProduct { get; private set; }
+    }
+
+    public static class UnityPurchasing
+    {
+        public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
+        {
+            var catalog = StandInStore.Catalog();
+            var products = new List<Product>();
+            foreach (var def in builder._products)
+            {
+                var meta = new ProductMetadata();
+                bool known = catalog.TryGetValue(def.id, out var e);
+                if (known)
+                {
+                    meta.localizedPriceString = Str(e, "localizedPriceString");
+                    meta.isoCurrencyCode = Str(e, "isoCurrencyCode");
+                    meta.localizedTitle = Str(e, "localizedTitle");
+                    meta.localizedDescription = Str(e, "localizedDescription");
+                    meta.localizedPrice = e.TryGetProperty("localizedPrice", out var p) ? p.GetDecimal() : 0m;
+                }
+                def.payout = new PayoutDefinition { quantity = (double)meta.localizedPrice };
+                products.Add(new Product(def, meta, known));
+            }
+            var controller = new StandInStore(listener, new ProductCollection(products.ToArray()));
+            Engine.Schedule(0f, null, () => listener.OnInitialized(controller, controller));
+        }
+
+        private static string Str(JsonElement e, string name) { return e.TryGetProperty(name, out var v) ? v.GetString() : ""; }
+    }
+
+    // The billing stand-in's store. Tests may set PayNextPurchase to make the next purchase pay.
+    public sealed class StandInStore : IStoreController, IExtensionProvider, IAppleExtensions
+    {
+        private static Dictionary<string, JsonElement> _catalog;
+        private readonly IStoreListener _listener;
+
+        public static bool PayNextPurchase { get; set; }
+
+        internal StandInStore(IStoreListener listener, ProductCollection products) { _listener = listener; this.products = products; }
+
+        internal static void Reset() { PayNextPurchase = false; }
+
+        internal static Dictionary<string, JsonElement> Catalog()
+        {
+            if (_catalog != null) return _catalog;
+            using (var s = typeof(StandInStore).Assembly.GetManifestResourceStream("UnityEngine.Purchasing.catalog.json"))
+            using (var doc = JsonDocument.Parse(s))
+            {
+                _catalog = new Dictionary<string, JsonElement>();
+                foreach (var p in doc.RootElement.EnumerateObject()) _catalog[p.Name] = p.Value.Clone();
+            }
+            return _catalog;
+        }
+
+        public ProductCollection products { get; private set; }
+
+        public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
+
+        public void InitiatePurchase(Product product)
+        {
+            Engine.Schedule(0f, null, () =>
+            {
+                if (product == null || !product.availableToPurchase) { _listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable); return; }
+                if (!PayNextPurchase) { _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
+                PayNextPurchase = false;
+                product.transactionID = Guid.NewGuid().ToString("N");
+                product.receipt = "{\"Store\":\"StandInStore\",\"TransactionID\":\"" + product.transactionID + "\"}";
+                _listener.ProcessPurchase(new PurchaseEventArgs(product));
+            });
+        }
+
+        public void ConfirmPendingPurchase(Product product) { }
+
+        public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
+
+        public void RestoreTransactions(Action<bool> callback) { Engine.Schedule(0f, null, () => callback?.Invoke(true)); }
+    }
+}

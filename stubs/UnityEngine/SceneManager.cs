@@ -1,0 +1,32 @@
+// Stand-in for Unity's UnityEngine.SceneManagement: scenes are build actions registered by the host (EngineHost.RegisterScene).
+namespace UnityEngine.SceneManagement
+{
+    public struct Scene
+    {
+        public int buildIndex { get; internal set; }
+        public string name { get; internal set; }
+    }
+
+    public static class SceneManager
+    {
+        public static Scene GetActiveScene()
+        {
+            var i = Engine.CurrentScene;
+            return new Scene { buildIndex = i, name = Engine.Scenes.TryGetValue(i, out var s) ? s.Name : "" };
+        }
+
+        public static void LoadScene(int sceneBuildIndex) { Engine.LoadScene(sceneBuildIndex, false); }
+
+        public static void LoadScene(string sceneName) { Engine.LoadScene(IndexOf(sceneName), false); }
+
+        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Engine.LoadScene(sceneBuildIndex, true); }
+
+        public static AsyncOperation LoadSceneAsync(string sceneName) { return Engine.LoadScene(IndexOf(sceneName), true); }
+
+        private static int IndexOf(string name)
+        {
+            foreach (var kv in Engine.Scenes) if (kv.Value.Name == name) return kv.Key;
+            return -1;
+        }
+    }
+}

@@ -1,0 +1,185 @@
+// Stand-in for Unity's uGUI (UnityEngine.UI), CanvasGroup and TextMesh Pro: components that hold state; nothing is drawn.
+using System;
+using UnityEngine.Events;
+
+namespace UnityEngine
+{
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+
+    public sealed class CanvasGroup : Behaviour
+    {
+        [SerializeField] internal float _alpha = 1f;
+        [SerializeField] internal bool _interactable = true;
+        [SerializeField] internal bool _blocksRaycasts = true;
+
+        public float alpha { get { return _alpha; } set { _alpha = Mathf.Clamp01(value); } }
+        public bool interactable { get { return _interactable; } set { _interactable = value; } }
+        public bool blocksRaycasts { get { return _blocksRaycasts; } set { _blocksRaycasts = value; } }
+    }
+
+    internal interface IHostInput
+    {
+        string Text { get; }
+        void HostType(string text);
+    }
+}
+
+namespace UnityEngine.UI
+{
+    public abstract class Graphic : MonoBehaviour
+    {
+        private static Material _defaultMaterial;
+        [SerializeField] internal Color _color = Color.white;
+        [SerializeField] internal Material _material;
+        [SerializeField] internal bool _raycastTarget = true;
+
+        public static Material defaultGraphicMaterial { get { return _defaultMaterial ?? (_defaultMaterial = new Material { name = "Default UI Material" }); } }
+
+        public virtual Color color { get { return _color; } set { _color = value; } }
+        public virtual Material material { get { return _material ?? defaultGraphicMaterial; } set { _material = value; } }
+        public bool raycastTarget { get { return _raycastTarget; } set { _raycastTarget = value; } }
+    }
+
+    public class Image : Graphic
+    {
+        [SerializeField] internal Sprite _sprite;
+        [SerializeField] internal float _fillAmount = 1f;
+
+        public Sprite sprite { get { return _sprite; } set { _sprite = value; } }
+        public float fillAmount { get { return _fillAmount; } set { _fillAmount = Mathf.Clamp01(value); } }
+    }
+
+    public class Text : Graphic
+    {
+        [SerializeField] internal string _text = "";
+        [SerializeField] internal TextAnchor _alignment;
+
+        public virtual string text { get { return _text; } set { _text = value ?? ""; } }
+        public TextAnchor alignment { get { return _alignment; } set { _alignment = value; } }
+    }
+
+    public class Selectable : MonoBehaviour
+    {
+        [SerializeField] internal bool _interactable = true;
+
+        public bool interactable { get { return _interactable; } set { _interactable = value; } }
+
+        public virtual bool IsInteractable()
+        {
+            if (!_interactable) return false;
+            for (var t = transform; t != null; t = t._parent)
+                foreach (var c in t._gameObject._components)
+                    if (c is CanvasGroup g && g.enabled && !g.interactable) return false;
+            return true;
+        }
+    }
+
+    public class Button : Selectable
+    {
+        [Serializable]
+        public class ButtonClickedEvent : UnityEvent { }
+
+        [SerializeField] internal ButtonClickedEvent _onClick = new ButtonClickedEvent();
+
+        public ButtonClickedEvent onClick { get { return _onClick; } set { _onClick = value; } }
+    }
+
+    public class InputField : Selectable, IHostInput
+    {
+        [Serializable]
+        public class OnChangeEvent : UnityEvent<string> { }
+
+        [Serializable]
+        public class SubmitEvent : UnityEvent<string> { }
+
+        [SerializeField] internal string _text = "";
+        [SerializeField] internal int _characterLimit;
+        [SerializeField] internal OnChangeEvent _onValueChanged = new OnChangeEvent();
+        [SerializeField] internal SubmitEvent _onEndEdit = new SubmitEvent();
+
+        public int characterLimit { get { return _characterLimit; } set { _characterLimit = value; } }
+        public OnChangeEvent onValueChanged { get { return _onValueChanged; } set { _onValueChanged = value; } }
+        public SubmitEvent onEndEdit { get { return _onEndEdit; } set { _onEndEdit = value; } }
+
+        public string text
+        {
+            get { return _text; }
+            set
+            {
+                value = value ?? "";
+                if (_characterLimit > 0 && value.Length > _characterLimit) value = value.Substring(0, _characterLimit);
+                if (value == _text) return;
+                _text = value;
+                _onValueChanged.Invoke(value);
+            }
+        }
+
+        string IHostInput.Text { get { return _text; } }
+
+        void IHostInput.HostType(string t) { text = t; _onEndEdit.Invoke(_text); }
+    }
+
+    public class ScrollRect : MonoBehaviour
+    {
+        [SerializeField] internal float _horizontal, _vertical;
+
+        public float horizontalNormalizedPosition { get { return _horizontal; } set { _horizontal = value; } }
+        public float verticalNormalizedPosition { get { return _vertical; } set { _vertical = value; } }
+
+        public void StopMovement() { }
+    }
+
+    public class GridLayoutGroup : MonoBehaviour { }
+}
+
+namespace TMPro
+{
+    using UnityEngine;
+    using UnityEngine.UI;
+
+    public abstract class TMP_Text : Graphic
+    {
+        [SerializeField] internal string _text = "";
+
+        public virtual string text { get { return _text; } set { _text = value ?? ""; } }
+
+        public float alpha { get { return color.a; } set { var c = color; c.a = value; color = c; } }
+    }
+
+    public class TextMeshProUGUI : TMP_Text { }
+
+    public class TMP_InputField : Selectable, IHostInput
+    {
+        [Serializable]
+        public class OnChangeEvent : UnityEngine.Events.UnityEvent<string> { }
+
+        [Serializable]
+        public class SubmitEvent : UnityEngine.Events.UnityEvent<string> { }
+
+        [SerializeField] internal string _text = "";
+        [SerializeField] internal int _characterLimit;
+        [SerializeField] internal OnChangeEvent _onValueChanged = new OnChangeEvent();
+        [SerializeField] internal SubmitEvent _onEndEdit = new SubmitEvent();
+
+        public int characterLimit { get { return _characterLimit; } set { _characterLimit = value; } }
+        public OnChangeEvent onValueChanged { get { return _onValueChanged; } set { _onValueChanged = value; } }
+        public SubmitEvent onEndEdit { get { return _onEndEdit; } set { _onEndEdit = value; } }
+
+        public string text
+        {
+            get { return _text; }
+            set
+            {
+                value = value ?? "";
+                if (_characterLimit > 0 && value.Length > _characterLimit) value = value.Substring(0, _characterLimit);
+                if (value == _text) return;
+                _text = value;
+                _onValueChanged.Invoke(value);
+            }
+        }
+
+        string IHostInput.Text { get { return _text; } }
+
+        void IHostInput.HostType(string t) { text = t; _onEndEdit.Invoke(_text); }
+    }
+}
