@@ -41,6 +41,18 @@ public static class Program
     {
         var parts = line.Trim().Split(' ', 3, StringSplitOptions.RemoveEmptyEntries);
         if (parts.Length == 0 || parts[0].StartsWith("#")) return;
+        try
+        {
+            Run(parts);
+        }
+        catch (Exception e) when (e is InvalidOperationException || e is ArgumentException || e is IndexOutOfRangeException || e is FormatException)
+        {
+            Console.WriteLine(parts[0] + ": " + e.Message);
+        }
+    }
+
+    private static void Run(string[] parts)
+    {
         switch (parts[0])
         {
             case "show":

@@ -496,10 +496,10 @@ namespace UnityEngine
             InFrame = true;
             try
             {
-                if (events != null) Guard(events);
                 Compact();
                 foreach (var mb in Behaviours.ToArray())
                     if (!mb._started && !mb._destroyed && mb._awake && mb.isActiveAndEnabled) { mb._started = true; Call(mb, Msg.Start); }
+                if (events != null) Guard(events);
                 foreach (var mb in Behaviours.ToArray())
                     if (mb._started && !mb._destroyed && mb.isActiveAndEnabled) Call(mb, Msg.Update);
                 StepCoroutines();

@@ -1,5 +1,4 @@
-// Stand-in for Unity IAP (UnityEngine.Purchasing): lists the products the game asks for, priced from catalog.json;
-// every purchase answers failed (unpaid) unless a test calls StandInStore.PayNextPurchase = true.
+// Stand-in for Unity IAP (UnityEngine.Purchasing): products priced from catalog.json; purchases fail unless a test sets StandInStore.PayNextPurchase.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
