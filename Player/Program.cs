@@ -31,7 +31,7 @@ public static class Program
         EngineHost.Reset(dataPath);
         Scenes.Register();
         SceneManager.LoadScene((int)SceneIDType.PRELOADER);
-        EngineHost.Step();
+        EngineHost.Run(0.1f);
     }
 
     /// <summary>

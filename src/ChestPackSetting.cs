@@ -12,9 +12,3 @@ public class ChestPackSetting : ScriptableObject
     public int minCount;
     public int maxCount;
 }
-
-public enum ChestPackTypes
-{
-    Open,
-    Spending
-}

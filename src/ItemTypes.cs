@@ -38,6 +38,7 @@ public enum ItemRarity
     Uncommon = 1,
     Rare = 2,
     Epic = 3,
+    ItemRarityCount = 4,
 }
 
 public enum ItemType

@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.UI;
-using UI.DialogControllers;
 using UI.ThreeDimensional;
 using SeltaRia.Attributes;
 

@@ -39,7 +39,7 @@ public class WeaponUpgradeRewardTable : DBTable
                 var record = MakeRecord() as WeaponUpgradeRewardRecord;
                 id++;
                 record.id = id;
-                record.itemRarity = (int)ItemRarity.UnCommon;
+                record.itemRarity = (int)ItemRarity.Uncommon;
                 record.addExp = reward.addExpOnUnCommon;
                 record.addSkillPoints = reward.addSkillPointsOnUnCommon;
                 record.upgradeLevel = reward.upgradeLevel;

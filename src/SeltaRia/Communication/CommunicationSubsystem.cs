@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using SeltaRia.Core;
-using SeltaRia.Utils;
 
 namespace SeltaRia.Communication
 {

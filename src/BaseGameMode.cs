@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The running match's mode.
+/// </summary>
+public class BaseGameMode : MonoBehaviour
+{
+    public string enemyPlayerName;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Holds the running match's mode.
+/// </summary>
+public class GameModeManager : MonoBehaviour
+{
+}

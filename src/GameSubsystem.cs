@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using SeltaRia.Core;
+
+/// <summary>
+/// The game-data services: the player's profile and the static tables.
+/// </summary>
+public class GameSubsystem : Subsystem
+{
+    private IPlayerDataService _playerDataService;
+    private IDBDataService _dbDataService;
+
+    void Awake()
+    {
+        _playerDataService = gameObject.AddComponent<PlayerDataService>();
+        _dbDataService = gameObject.AddComponent<DBDataService>();
+
+        _services = new List<IService>
+        {
+            _playerDataService,
+            _dbDataService
+        };
+    }
+}

@@ -1,0 +1,4 @@
+/// <summary>
+/// Called by EnterNameDialog once the player's name is stored.
+/// </summary>
+public delegate void OnNameChangedDelegate();

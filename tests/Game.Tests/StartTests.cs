@@ -1,0 +1,18 @@
+using Xunit;
+
+public class StartTests
+{
+    [Fact]
+    public void Start_ShowsLoadingLogoWithTipThenLoadsMainMenu()
+    {
+        using var run = new GameRun();
+        var loading = run.Show();
+        Assert.Contains("LoadingLogo", loading);
+        Assert.Contains("%", loading);
+        Assert.Equal((int)SceneIDType.PRELOADER, run.Scene);
+
+        run.Do("wait 5");
+        Assert.Equal((int)SceneIDType.MAIN_MENU, run.Scene);
+        Assert.DoesNotContain("LoadingLogo", run.Show());
+    }
+}
