@@ -5,6 +5,7 @@ public static class Scenes
 {
     public static void Register()
     {
+        GameLevelScenes.Register();
         EngineHost.RegisterScene((int)SceneIDType.PRELOADER, "PRELOADER",
             () => new GameObject("Preloader").AddComponent<Preloader>());
         EngineHost.RegisterScene((int)SceneIDType.MAIN_MENU, "MAIN_MENU",

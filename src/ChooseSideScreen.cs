@@ -1,5 +1,4 @@
 using System.Collections;
-using Constants;
 using UnityEngine;
 using UnityEngine.UI;
 using SeltaRia.Attributes;

@@ -8,16 +8,22 @@ public class GameSubsystem : Subsystem
 {
     private IPlayerDataService _playerDataService;
     private IDBDataService _dbDataService;
+    private IGameService _gameService;
+    private ILevelLoaderService _levelLoaderService;
 
     void Awake()
     {
         _playerDataService = gameObject.AddComponent<PlayerDataService>();
         _dbDataService = gameObject.AddComponent<DBDataService>();
+        _gameService = gameObject.AddComponent<GameService>();
+        _levelLoaderService = gameObject.AddComponent<LevelLoaderService>();
 
         _services = new List<IService>
         {
             _playerDataService,
-            _dbDataService
+            _dbDataService,
+            _gameService,
+            _levelLoaderService
         };
     }
 }

@@ -1,10 +1,15 @@
+using System.Collections.Generic;
 using ExitGames.Client.Photon;
+using SeltaRia.Attributes;
 using SeltaRia.Core;
 using UnityEngine;
 
 /// <summary>
 /// Rooms and levels over Photon: connects when it runs, so the lobby starts connected.
-/// The room properties hold the level and mode it was made for.
+/// The room properties hold the level and mode it was made for; before joining, the local player's
+/// properties carry its name, rating ("PR"), launched weapon count ("TC") and weapon upgrade ids
+/// ("ITUS0".."ITUS&lt;TC-1&gt;"), with the match values (chosen weapon "ITUC", team, score) reset.
+/// Leaving the room returns to the main menu.
 /// </summary>
 public class RenbeNoMultiplayerService : Service, IRenbeNoMultiplayerService
 {
@@ -23,6 +28,9 @@ public class RenbeNoMultiplayerService : Service, IRenbeNoMultiplayerService
     public int AutoGameMode { get; set; } = -1;
 
     private string _lastRoomName;
+
+    [Inject] private IPlayerDataService _playerDataService;
+    [Inject] private ILevelLoaderService _levelLoaderService;
 
     public override void run()
     {
@@ -84,9 +92,53 @@ public class RenbeNoMultiplayerService : Service, IRenbeNoMultiplayerService
     {
     }
 
+    /// <summary>
+    /// Joins a room for an arena the player's rank allows: the player's chosen level when allowed,
+    /// else the level asked for when allowed, else the first allowed one.
+    /// </summary>
     public void JoinRandomRoom(int gameLevel, int gameMode, int deep)
     {
-        PhotonNetwork.JoinRandomRoom(roomProperties(gameLevel, gameMode), 2);
+        int level = ChooseLevel(gameLevel, _playerDataService.SelectedIdLevel, _playerDataService.Rank);
+        AutoGameLevel = level;
+        AutoGameMode = gameMode;
+        SetLocalPlayerProperties();
+        PhotonNetwork.JoinRandomRoom(roomProperties(level, gameMode), 2);
+    }
+
+    public static int ChooseLevel(int askedLevel, int selectedLevel, int playerRank)
+    {
+        List<int> allowed = new List<int>();
+        foreach (GameArenaRecord arena in DBManager.gameArenaPlayerRankTable.GetAllGameArenasByPlayerRank(playerRank))
+            allowed.Add(arena.idScene);
+
+        if (allowed.Contains(selectedLevel))
+            return selectedLevel;
+        if (allowed.Count == 0 || allowed.Contains(askedLevel))
+            return askedLevel;
+        return allowed[0];
+    }
+
+    private void SetLocalPlayerProperties()
+    {
+        PhotonNetwork.playerName = _playerDataService.PlayerName;
+        Hashtable properties = new Hashtable
+        {
+            { "PR", _playerDataService.Raiting },
+            { "ITUC", 0 },
+            { "WT", 0f },
+            { bl_RoomMenu.TeamKey, Team.None },
+            { "Kills", 0 },
+            { "Deaths", 0 },
+            { "Score", 0 }
+        };
+        int count = 0;
+        foreach (int idWeaponUpgrade in _playerDataService.WeaponList)
+        {
+            if (idWeaponUpgrade > 0)
+                properties["ITUS" + count++] = idWeaponUpgrade;
+        }
+        properties["TC"] = count;
+        PhotonNetwork.player.SetCustomProperties(properties);
     }
 
     public void CreateRoom(int gameMap, int gameMode, string roomName, int roundDuration = 5, int maxPlayerCount = 2, string password = "")
@@ -133,7 +185,17 @@ public class RenbeNoMultiplayerService : Service, IRenbeNoMultiplayerService
     /// </summary>
     public void LoadTargetLevel()
     {
-        PhotonNetwork.LoadLevel((int)PhotonNetwork.room.CustomProperties[LEVEL_PROPERTY]);
+        _levelLoaderService.LoadLevel((int)PhotonNetwork.room.CustomProperties[LEVEL_PROPERTY], true);
+    }
+
+    /// <summary>
+    /// Photon callback: out of the match's room, back to the lobby.
+    /// </summary>
+    private void OnLeftRoom()
+    {
+        PhotonNetwork.isMessageQueueRunning = true;
+        if (UnityEngine.SceneManagement.SceneManager.GetActiveScene().buildIndex != (int)SceneIDType.MAIN_MENU)
+            UnityEngine.SceneManagement.SceneManager.LoadScene((int)SceneIDType.MAIN_MENU);
     }
 
     private static Hashtable roomProperties(int gameLevel, int gameMode)
