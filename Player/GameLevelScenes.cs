@@ -11,11 +11,15 @@ public static class GameLevelScenes
     }
 
     /// <summary>
-    /// A level: the match objects (controller, mode, the shooter kit's room and result holders),
-    /// the two sides' spawn points facing each other, and the ground.
+    /// A level: the battle rig (Levels/Battle: camera, effects, minimap), the match objects
+    /// (controller, mode, the shooter kit's room and result holders), the two sides' spawn points
+    /// facing each other, and the ground.
     /// </summary>
     private static void BuildLevel()
     {
+        var rig = Resources.Load<GameObject>("Levels/Battle");
+        if (rig != null)
+            Object.Instantiate(rig);
         var level = new GameObject("GameLevel");
         var spawnA = new GameObject("SpawnA").transform;
         spawnA.position = new Vector3(0f, 0f, -20f);
@@ -27,7 +31,6 @@ public static class GameLevelScenes
         level.AddComponent<GameModeManager>();
         level.AddComponent<bl_UIReferences>();
         level.AddComponent<bl_RoomMenu>();
-        level.AddComponent<bl_GameManager>();
         level.AddComponent<bl_AIMananger>();
         level.AddComponent<GameController>().spawnPoints = new[] { spawnA, spawnB };
 

@@ -20,8 +20,8 @@ public class GameController : DIBehaviour
     /// Spawn point of side A (0) and side B (1).
     /// </summary>
     public Transform[] spawnPoints;
-    public string playerUnitPrefab = "Game/PlayerUnit";
-    public string botUnitPrefab = "Game/BotUnit";
+    public string playerUnitPrefab = "Units/Player";
+    public string botUnitPrefab = "Units/Bot";
     public float versusShowTime = 3f;
     public float resultDelay = 1f;
 
@@ -96,9 +96,6 @@ public class GameController : DIBehaviour
                 bot.CurrentTeam = side == 0 ? Team.Recon : Team.Delta;
             }
         }
-        bl_GameManager gameManager = FindObjectOfType<bl_GameManager>();
-        if (gameManager != null)
-            gameManager.OurPlayer = PlayerUnit;
 
         _timeLeft = _gameService.GameMode.timeLimit;
         phase = GamePhase.Playing;
