@@ -14,5 +14,11 @@ public class ApplicationSettings : ScriptableObject, ISettings
     /// </summary>
     public string androidBoudle;
 
+    /// <summary>
+    /// Where NewsReader reads the latest version: an http(s) URL, or a file path (relative to the
+    /// player's profile folder).
+    /// </summary>
+    public string latestVersionSource;
+
     public static ApplicationSettings Instance => Resources.Load<ApplicationSettings>(ResourcePath);
 }

@@ -21,7 +21,7 @@ public class BattleScreen : BaseDialogController
     [Inject]
     private IPlayerDataService _playerDataService;
     [Inject]
-    private IRenbeNoMultiplayerService _renbeNoMultiplayerService;
+    private IRenbeNoMultiplayerService _renbeNoMultiplayerService; [Inject] private IDialogsService ty;
 
     [SerializeField]
     private Button _toBattleButton;
