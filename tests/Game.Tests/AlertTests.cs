@@ -1,0 +1,49 @@
+using Notifications;
+using SeltaRia.Core;
+using UI.Dialogs;
+using UnityEngine;
+using Xunit;
+
+public class AlertTests
+{
+    private static void ShowAlert(GameRun run, AlertDialogType type, out System.Func<AlertCloseResult?> result)
+    {
+        AlertCloseResult? closed = null;
+        var dispatcher = (INotificationDispatcher)DIContainer.Resolve(typeof(INotificationDispatcher));
+        dispatcher.dispatch(NotificationType.ShowAlert, new ShowAlertNotificationParams
+        {
+            Title = "Title", Body = "Body", AlertType = type, PositiveButtonText = "Yes", NegativeButtonText = "No",
+            CloseDelegate = (r, payload) => closed = r
+        });
+        run.Do("wait 0.1");
+        result = () => closed;
+    }
+
+    [Fact]
+    public void Alert_FormsShowTheirButtonsAndReportHowTheyClosed()
+    {
+        using var run = new GameRun();
+        run.Do("wait 5");
+
+        ShowAlert(run, AlertDialogType.Ok, out var okResult);
+        Assert.Contains("Title \"Title\"", run.Show());
+        Assert.NotNull(EngineHost.Find("Alert/Ok"));
+        Assert.Null(EngineHost.Find("Alert/No"));
+        run.Do("tap Alert/Ok");
+        Assert.Equal(AlertCloseResult.Positive, okResult());
+        Assert.Null(EngineHost.Find("Alert"));
+
+        ShowAlert(run, AlertDialogType.YesNo, out var yesNoResult);
+        Assert.NotNull(EngineHost.Find("Alert/No"));
+        run.Do("tap Shroud");
+        Assert.Equal(AlertCloseResult.Negative, yesNoResult());
+        Assert.Null(EngineHost.Find("Alert"));
+
+        ShowAlert(run, AlertDialogType.None, out var noneResult);
+        Assert.Null(EngineHost.Find("Alert/Ok"));
+        Assert.Null(EngineHost.Find("Alert/Yes"));
+        run.Do("tap Shroud");
+        Assert.Null(noneResult());
+        Assert.NotNull(EngineHost.Find("Alert/Wheel"));
+    }
+}
