@@ -11,12 +11,12 @@ public class ButtonClickSound : MonoBehaviour, IPointerDownHandler, IPointerUpHa
 
     
     private void Start() {
-        
+        InitComponent();
     }
 
     /// <summary>
-    /// Start is empty, so there is sound only after this is called. It reuses an existing
-    /// AudioSource or adds one. Any exception is swallowed, which can leave the button silent.
+    /// It reuses an existing AudioSource or adds one. Any exception is swallowed, which can leave
+    /// the button silent.
     /// </summary>
     public void InitComponent() {
         

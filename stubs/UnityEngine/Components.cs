@@ -86,7 +86,12 @@ namespace UnityEngine
 
         public bool playOnAwake { get { return _playOnAwake; } set { _playOnAwake = value; } }
 
-        public void Play() { if (_clip != null) _end = Engine.Now + _clip.length; }
+        public void Play()
+        {
+            if (_clip == null) return;
+            _end = Engine.Now + _clip.length;
+            Console.WriteLine("Sound: " + _clip.name);
+        }
 
         public bool isPlaying { get { return isActiveAndEnabled && Engine.Now < _end - 1e-6; } }
     }
