@@ -84,41 +84,6 @@ namespace UnityEngine.UI
         public ButtonClickedEvent onClick { get { return _onClick; } set { _onClick = value; } }
     }
 
-    public class InputField : Selectable, IHostInput
-    {
-        [Serializable]
-        public class OnChangeEvent : UnityEvent<string> { }
-
-        [Serializable]
-        public class SubmitEvent : UnityEvent<string> { }
-
-        [SerializeField] internal string _text = "";
-        [SerializeField] internal int _characterLimit;
-        [SerializeField] internal OnChangeEvent _onValueChanged = new OnChangeEvent();
-        [SerializeField] internal SubmitEvent _onEndEdit = new SubmitEvent();
-
-        public int characterLimit { get { return _characterLimit; } set { _characterLimit = value; } }
-        public OnChangeEvent onValueChanged { get { return _onValueChanged; } set { _onValueChanged = value; } }
-        public SubmitEvent onEndEdit { get { return _onEndEdit; } set { _onEndEdit = value; } }
-
-        public string text
-        {
-            get { return _text; }
-            set
-            {
-                value = value ?? "";
-                if (_characterLimit > 0 && value.Length > _characterLimit) value = value.Substring(0, _characterLimit);
-                if (value == _text) return;
-                _text = value;
-                _onValueChanged.Invoke(value);
-            }
-        }
-
-        string IHostInput.Text { get { return _text; } }
-
-        void IHostInput.HostType(string t) { text = t; _onEndEdit.Invoke(_text); }
-    }
-
     public class ScrollRect : MonoBehaviour
     {
         [SerializeField] internal float _horizontal, _vertical;
@@ -150,36 +115,12 @@ namespace TMPro
 
     public class TMP_InputField : Selectable, IHostInput
     {
-        [Serializable]
-        public class OnChangeEvent : UnityEngine.Events.UnityEvent<string> { }
-
-        [Serializable]
-        public class SubmitEvent : UnityEngine.Events.UnityEvent<string> { }
-
         [SerializeField] internal string _text = "";
-        [SerializeField] internal int _characterLimit;
-        [SerializeField] internal OnChangeEvent _onValueChanged = new OnChangeEvent();
-        [SerializeField] internal SubmitEvent _onEndEdit = new SubmitEvent();
 
-        public int characterLimit { get { return _characterLimit; } set { _characterLimit = value; } }
-        public OnChangeEvent onValueChanged { get { return _onValueChanged; } set { _onValueChanged = value; } }
-        public SubmitEvent onEndEdit { get { return _onEndEdit; } set { _onEndEdit = value; } }
-
-        public string text
-        {
-            get { return _text; }
-            set
-            {
-                value = value ?? "";
-                if (_characterLimit > 0 && value.Length > _characterLimit) value = value.Substring(0, _characterLimit);
-                if (value == _text) return;
-                _text = value;
-                _onValueChanged.Invoke(value);
-            }
-        }
+        public string text { get { return _text; } set { _text = value ?? ""; } }
 
         string IHostInput.Text { get { return _text; } }
 
-        void IHostInput.HostType(string t) { text = t; _onEndEdit.Invoke(_text); }
+        void IHostInput.HostType(string t) { text = t; }
     }
 }
