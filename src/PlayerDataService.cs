@@ -203,7 +203,20 @@ public class PlayerDataService : Service, IPlayerDataService
     // ////////////////////////////////////////////////
 
     public ShopTab ShopTab { get; set; }
-    public MainMenuTab MainMenuTab { get; set; }
+    private MainMenuTab _mainMenuTab;
+
+    /// <summary>
+    /// Setting it redraws what shows player data: MainMenu sets it once the lobby's panels are up.
+    /// </summary>
+    public MainMenuTab MainMenuTab
+    {
+        get => _mainMenuTab;
+        set
+        {
+            _mainMenuTab = value;
+            playerDataBinding?.Invoke();
+        }
+    }
 
     //////////////////////////////////////////////////
     //	User table events.

@@ -35,14 +35,14 @@ public class AlertTests
 
         ShowAlert(run, AlertDialogType.YesNo, out var yesNoResult);
         Assert.NotNull(EngineHost.Find("Alert/No"));
-        run.Do("tap Shroud");
+        run.Do("tap Shroud[1]"); // Shroud[0] is behind EnterNameDialog
         Assert.Equal(AlertCloseResult.Negative, yesNoResult());
         Assert.Null(EngineHost.Find("Alert"));
 
         ShowAlert(run, AlertDialogType.None, out var noneResult);
         Assert.Null(EngineHost.Find("Alert/Ok"));
         Assert.Null(EngineHost.Find("Alert/Yes"));
-        run.Do("tap Shroud");
+        run.Do("tap Shroud[1]"); // Shroud[0] is behind EnterNameDialog
         Assert.Null(noneResult());
         Assert.NotNull(EngineHost.Find("Alert/Wheel"));
     }

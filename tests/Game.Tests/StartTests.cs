@@ -13,6 +13,8 @@ public class StartTests
 
         run.Do("wait 5");
         Assert.Equal((int)SceneIDType.MAIN_MENU, run.Scene);
-        Assert.DoesNotContain("LoadingLogo", run.Show());
+        var menu = run.Show();
+        Assert.DoesNotContain("LoadingLogo", menu);
+        Assert.Contains("EnterNameDialog", menu);
     }
 }
