@@ -17,13 +17,17 @@ public class GameSubsystem : Subsystem
         _dbDataService = gameObject.AddComponent<DBDataService>();
         _gameService = gameObject.AddComponent<GameService>();
         _levelLoaderService = gameObject.AddComponent<LevelLoaderService>();
+        // Analytics and ads live as long as the start object, as the menus and matches report to them.
+        gameObject.AddComponent<MetricController>();
+        gameObject.AddComponent<UnityAds>();
 
         _services = new List<IService>
         {
             _playerDataService,
             _dbDataService,
             _gameService,
-            _levelLoaderService
+            _levelLoaderService,
+            gameObject.AddComponent<NewsReader>()
         };
     }
 }
