@@ -35,6 +35,9 @@ public class RenbeNoMultiplayerService : Service, IRenbeNoMultiplayerService
     public override void run()
     {
         base.run();
+        // The Photon name follows the player's name, which may be entered after the start.
+        PhotonNetwork.playerName = _playerDataService.PlayerName;
+        _playerDataService.playerDataBinding += () => PhotonNetwork.playerName = _playerDataService.PlayerName;
         Connect();
     }
 
@@ -120,7 +123,6 @@ public class RenbeNoMultiplayerService : Service, IRenbeNoMultiplayerService
 
     private void SetLocalPlayerProperties()
     {
-        PhotonNetwork.playerName = _playerDataService.PlayerName;
         Hashtable properties = new Hashtable
         {
             { "PR", _playerDataService.Raiting },
