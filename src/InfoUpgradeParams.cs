@@ -1,5 +1,3 @@
-using _CodeBase.Scripts.Services.Advertisements;
-using CodeTuningTools;
 using DG.Tweening;
 using Notifications;
 using UnityEngine;

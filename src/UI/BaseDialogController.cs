@@ -47,6 +47,14 @@ public class BaseDialogController : DIBehaviour, IDialogController
         yield break;
     }
 
+    /// <summary>
+    /// close for a view's button (LevelUpScreen has no controller of its own).
+    /// </summary>
+    public void Close()
+    {
+        StartCoroutine(close());
+    }
+
     protected override void OnDestroy()
     {
         base.OnDestroy();
