@@ -13,6 +13,9 @@ public class GameSubsystem : Subsystem
     {
         _playerDataService = gameObject.AddComponent<PlayerDataService>();
         _dbDataService = gameObject.AddComponent<DBDataService>();
+        // Analytics and ads live as long as the start object, as the menus and matches report to them.
+        gameObject.AddComponent<MetricController>();
+        gameObject.AddComponent<UnityAds>();
 
         _services = new List<IService>
         {

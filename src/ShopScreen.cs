@@ -259,7 +259,7 @@ public class ShopScreen : BaseDialogController
             // the payment.
             dispatch(NotificationType.ShowDialog, Notifications.ShowDialogNotificationParams.Get(
                 ViewName.ShopCasePreviewScreen,
-                DialogCreationOptions.None,
+                UI.DialogCreationOptions.None,
                 item.ChestId));
         }
     }
