@@ -51,6 +51,7 @@ public class ShopTests
         Assert.True(offer.buyed);
         Assert.Contains("Purchasing operation complette", run.Show());
         Assert.Contains("BOUGHT", run.Show());
+        Assert.DoesNotContain("GET NOW", run.Show());
 
         // A new deal, but with too few coins: nothing is paid, nothing is added.
         run.Do("tap Alert/Ok");
@@ -64,6 +65,19 @@ public class ShopTests
         Assert.Equal(cards, Cards(Slot(1).idItem.GetValue()));
         Assert.False(Slot(1).buyed);
         Assert.DoesNotContain("Alert", run.Show());
+    }
+
+    [Fact]
+    public void AWatchedAd_RollsABoughtSlotAgain()
+    {
+        using var run = OpenShop(ShopTab.Tanks);
+        run.Do("tap " + Tanks + "TankShopItem/Buy", "tap Alert/Ok");
+        UnityEngine.Advertisements.StandInAds.Ready = true;
+        run.Do("tap ShopScreen/ChestsButton", "tap ShopScreen/TanksButton");
+        run.Do("tap " + Tanks + "TankShopItem/GetNow");
+        Assert.False(Slot(1).buyed);
+        Assert.Contains("UnityAds: Finished", run.Output);
+        Assert.DoesNotContain("BOUGHT", run.Show());
     }
 
     [Fact]
