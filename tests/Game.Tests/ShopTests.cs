@@ -127,6 +127,8 @@ public class ShopTests
         var preview = run.Show();
         Assert.Contains("OPEN SILVER CHEST!", preview);
         Assert.Contains("Price \"30\"", preview);
+        Assert.Matches(@"ShopCasePreviewScreen/Common/Amount ""\d+-\d+""", preview);
+        Assert.DoesNotContain("ShopCasePreviewScreen/Epic/", preview);
         User.gems = 29;
         run.Do("tap ShopCasePreviewScreen/UnlockNow");
         Assert.Equal(29, User.gems);
