@@ -189,4 +189,21 @@ public class ShopTests
         Assert.Equal(200, User.gems);
         Assert.Contains("Purchasing Error", run.Show());
     }
+
+    [Fact]
+    public void MatchAndVictoryTotals_CountOnAcrossRuns()
+    {
+        var run = new GameRun();
+        run.Do("wait 5");
+        MetricController.instance.AddEnterMatch();
+        MetricController.instance.AddMatch();
+        run = run.Restart();
+        run.Do("wait 5");
+        MetricController.instance.AddMatch();
+        MetricController.instance.AddVictory("Desert");
+        run.Dispose();
+        Assert.Contains("Amplitude: user_match {MatchCount=2}", run.Output);
+        Assert.Contains("Amplitude: user_victory {VictoryCount=1}", run.Output);
+        Assert.DoesNotContain("MatchEnterCount=2", run.Output);
+    }
 }
