@@ -20,7 +20,8 @@ public class GameSubsystem : Subsystem
         _services = new List<IService>
         {
             _playerDataService,
-            _dbDataService
+            _dbDataService,
+            gameObject.AddComponent<NewsReader>()
         };
     }
 }
