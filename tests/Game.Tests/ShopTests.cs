@@ -18,16 +18,16 @@ public class ShopTests
 
     private static int Cards(int idItem) => UserDBManager.userInventory.GetItemCount(idItem);
 
-    // Until the menu's Shop tab is in the build, the shop is opened as the tab bar would open it.
+    // A new player names himself, then opens the shop from the tab bar (or the top panel's add
+    // gems button for the bank) and picks the tab.
     private static GameRun OpenShop(ShopTab tab)
     {
         var run = new GameRun();
-        run.Do("wait 5");
-        var dispatcher = (INotificationDispatcher)DIContainer.Resolve(typeof(INotificationDispatcher));
-        dispatcher.dispatch(NotificationType.ShowDialog,
-            new ShowDialogNotificationParams { ViewName = ViewName.ShopScreen, Data = new object[] { tab } });
-        run.Do("wait 0.5");
-        return run;
+        run.Do("wait 5", "tap EnterNameDialog/Random", "tap EnterNameDialog/Ok", "wait 1");
+        if (tab == ShopTab.Bank)
+            return run.Do("tap TopPanel/Gems/Add");
+        run.Do("tap MainMenuPanel/Shop");
+        return tab == ShopTab.Chests ? run.Do("tap ShopScreen/ChestsButton") : run;
     }
 
     private static UserTankShopSlotRecord Slot(int id) =>
@@ -83,8 +83,7 @@ public class ShopTests
     [Fact]
     public void OfferGeneration_FollowsTheRankAndTheSlotSettings()
     {
-        using var run = new GameRun();
-        run.Do("wait 5");
+        using var run = OpenShop(ShopTab.Tanks);
         var settings = UserDBManager.GameSettings;
 
         UserDBManager.userTankShopSlotTable.GenerateAllSlots(settings);
@@ -109,19 +108,19 @@ public class ShopTests
         }
     }
 
-    [Fact]
-    public void ChestsTab_OpensTheFreeChestAtOnce_AndSellsAPaidOneForGems()
+    private static Func<object> OpenedFromShop()
     {
-        using var run = OpenShop(ShopTab.Chests);
         object opened = null;
         var dispatcher = (INotificationDispatcher)DIContainer.Resolve(typeof(INotificationDispatcher));
         dispatcher.subscribe(NotificationType.OpenContainerFromShop, (type, data) => opened = data);
-        var playerData = (IPlayerDataService)DIContainer.Resolve(typeof(IPlayerDataService));
+        return () => opened;
+    }
 
-        run.Do("tap " + Chests + "CaseShopItem/Buy");
-        Assert.Equal("Free Chest", ((ChestRecord)opened).name);
-        Assert.NotEmpty(playerData.BoxOpenRewardList);
-        Assert.Equal(100, User.gems);
+    [Fact]
+    public void ChestsTab_SellsAPaidChestForGemsThroughItsPreview()
+    {
+        using var run = OpenShop(ShopTab.Chests);
+        var opened = OpenedFromShop();
 
         run.Do("tap " + Chests + "CaseShopItem[1]/Buy");
         var preview = run.Show();
@@ -129,17 +128,31 @@ public class ShopTests
         Assert.Contains("Price \"30\"", preview);
         Assert.Matches(@"ShopCasePreviewScreen/Common/Amount ""\d+-\d+""", preview);
         Assert.DoesNotContain("ShopCasePreviewScreen/Epic/", preview);
-        User.gems = 29;
-        run.Do("tap ShopCasePreviewScreen/UnlockNow");
-        Assert.Equal(29, User.gems);
-        Assert.Contains("OPEN SILVER CHEST!", run.Show());
 
-        User.gems = 100;
         run.Do("tap ShopCasePreviewScreen/UnlockNow");
         Assert.Equal(70, User.gems);
-        Assert.Equal("Silver Chest", ((ChestRecord)opened).name);
+        Assert.Equal("Silver Chest", ((ChestRecord)opened()).name);
         Assert.DoesNotContain("ShopCasePreviewScreen", run.Show());
         Assert.Contains("Amplitude: buy_chest_in_shop {Chest=Silver Chest}", run.Output);
+    }
+
+    [Fact]
+    public void ChestsTab_RefusesAChestTheGemsDoNotCover_AndOpensTheFreeOneAtOnce()
+    {
+        using var run = OpenShop(ShopTab.Chests);
+        var opened = OpenedFromShop();
+        var playerData = (IPlayerDataService)DIContainer.Resolve(typeof(IPlayerDataService));
+
+        User.gems = 29;
+        run.Do("tap " + Chests + "CaseShopItem[1]/Buy", "tap ShopCasePreviewScreen/UnlockNow");
+        Assert.Equal(29, User.gems);
+        Assert.Null(opened());
+        Assert.Contains("OPEN SILVER CHEST!", run.Show());
+
+        run.Do("tap ShopCasePreviewScreen/Close", "tap " + Chests + "CaseShopItem/Buy");
+        Assert.Equal("Free Chest", ((ChestRecord)opened()).name);
+        Assert.NotEmpty(playerData.BoxOpenRewardList);
+        Assert.Equal(29, User.gems);
     }
 
     [Fact]
