@@ -1,6 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine;
+using UnityEngine; using SeltaRia.Core;
 
 public class TroughBulletMotor : BaseBulletMotor
 {

@@ -12,4 +12,7 @@ public class bl_AIShooterAgent : MonoBehaviour
     // Bots list themselves in bl_AIMananger.AllBots while they exist.
     protected virtual void Awake() => bl_AIMananger.AllBots[GetInstanceID()] = this;
     protected virtual void OnDestroy() => bl_AIMananger.AllBots.Remove(GetInstanceID());
+
+    // Sent by the bot's damage handler when its hit points reach zero.
+    public void Die() => death = true;
 }
