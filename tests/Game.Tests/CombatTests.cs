@@ -48,17 +48,112 @@ public class CombatTests
 
     private static BaseDamageHandler Bot => Object.FindObjectOfType<ObstacleDamageHandler>();
 
-    private static BaseWeaponMotor Weapon => Object.FindObjectOfType<BaseWeaponController>().weaponSlots[0].baseWeaponMotor;
+    private static BaseWeaponController Controller => Object.FindObjectOfType<BaseWeaponController>();
+
+    private static BaseWeaponMotor Weapon => Controller.weaponSlots[0].baseWeaponMotor;
+
+    private static int Bullets => Object.FindObjectsOfType<BaseBulletMotor>().Length;
 
     [Fact]
     public void Battle_FireHitsBot_DamageShownAndBotDiesAtZero()
     {
         using var run = Battle();
-        System.IO.File.AppendAllText("/tmp/combat/out.txt", run.Show() + "\n----\n");
-        System.IO.File.AppendAllText("/tmp/combat/out.txt", run.Output + "\n----\n");
+        var screen = run.Show();
+        Assert.Contains("Ammo \"12\"", screen);
+        Assert.Contains("HealthWidget/Body/Name \"Bot\"", screen);
+
         run.Do("tap GameScreen/HUD/Fire");
-        System.IO.File.AppendAllText("/tmp/combat/out.txt", run.Show() + "\n----\n");
+        screen = run.Show();
         Assert.Equal(88, Bot.HitPoints);
+        Assert.Contains("FlyDamage(Clone)/Text \"-12\"", screen);
+        Assert.Contains("Body/Bar/Fill [fill 0.88]", screen);
+        Assert.Contains("Ammo \"11\"", screen);
+
+        for (var i = 0; i < 8; i++) run.Do("tap GameScreen/HUD/Fire");
+        Assert.True(Bot.HitPoints <= 0);
+        Assert.True(Object.FindObjectOfType<bl_AIShooterAgent>().death);
+        Assert.Contains("Ammo \"3\"", run.Show());
+        Assert.NotNull(EngineHost.Find("GenericParticles"));
+    }
+
+    [Fact]
+    public void Damage_IsModifiedThenBonusedThenArmoured_AndRoundTripsThroughRpcParams()
+    {
+        var damageParams = new DamageParams { damage = 10, damageMod = 1.5f, damageBonus = 3, armorMod = 0.5f, sourcePhotonViewId = 1001 };
+        Assert.Equal(9, BaseDamageHandler.CalculateDamage(damageParams));
+        var copy = new DamageParams(damageParams.Serialize());
+        Assert.Equal(9, BaseDamageHandler.CalculateDamage(copy));
+        Assert.Equal(1001, copy.sourcePhotonViewId);
+        Assert.Equal(12, BaseDamageHandler.CalculateDamage(new DamageParams { damage = 12 }));
+    }
+
+    [Fact]
+    public void Damage_RefusedOutsidePlay_WhenZero_AndAfterDeath()
+    {
+        using var run = Battle();
+        var game = (IGameService)DIContainer.Resolve(typeof(IGameService));
+        var zone = Object.FindObjectOfType<BaseDamageZone>();
+
+        game.GameController.phase = GamePhase.NotStarted;
+        zone.Damage(new DamageParams { damage = 50 });
+        Assert.Equal(100, Bot.HitPoints);
+
+        game.GameController.phase = GamePhase.Playing;
+        zone.Damage(new DamageParams { damage = 0, damageBonus = 5 });
+        zone.Damage(new DamageParams { damage = 30, damageMod = 0 });
+        Assert.Equal(100, Bot.HitPoints);
+
+        zone.armorMod = 2f;
+        zone.Damage(new DamageParams { damage = 60 });
+        Assert.Equal(-20, Bot.HitPoints);
+        zone.Damage(new DamageParams { damage = 60 });
+        Assert.Equal(-20, Bot.HitPoints);
+    }
+
+    [Fact]
+    public void Weapon_ShotWaitsBetweenShots_LastRoundReloadsClip_FiringWhileReloadingDoesNothing()
+    {
+        using var run = Battle();
+        Controller.Fire();
+        Assert.Equal(11, Weapon.Capacity);
+        Assert.True(Controller.IsReloading());
+        Controller.Fire();
+        Assert.Equal(11, Weapon.Capacity);
+        EngineHost.Run(0.35f);
+        Assert.False(Controller.IsReloading());
+
+        for (var i = 0; i < 11; i++)
+        {
+            Controller.Fire();
+            EngineHost.Run(0.35f);
+        }
+        Assert.Equal(0, Weapon.Capacity);
+        Assert.True(Controller.IsReloading());
+        var bullets = Bullets;
+        run.Do("tap GameScreen/HUD/Fire");
+        Assert.Equal(0, Weapon.Capacity);
+        Assert.Equal(bullets, Bullets);
+        Assert.Contains("Ammo \"RELOAD\"", run.Show());
+        EngineHost.Run(0.35f);
+        Assert.Equal(12, Weapon.Capacity);
+        Assert.False(Controller.IsReloading());
+    }
+
+    [Fact]
+    public void Spread_JumpsOnShotByShootFactor_ThenFallsBackToMinimum()
+    {
+        using var run = Battle();
+        Assert.Equal(1f, Controller.GetCurrentSpread());
+        run.Do("tap GameScreen/HUD/Fire");
+        // Pistol: 1 + (4 - 1) * 0.5 on the shot; held the next frame, then 3 / 0.8 degrees less per second.
+        EngineHost.Step();
+        Assert.InRange(Controller.GetCurrentSpread(), 1f, 2.5f);
+        Controller.Fire();
+        Assert.Equal(2.5f, Controller.GetCurrentSpread(), 3);
+        EngineHost.Run(0.2f);
+        Assert.Equal(2.5f - (0.2f - 1f / 30) * 3f / 0.8f, Controller.GetCurrentSpread(), 3);
+        EngineHost.Run(0.3f);
+        Assert.Equal(1f, Controller.GetCurrentSpread());
     }
 }
 

@@ -1,11 +1,14 @@
 // Stand-in for the MFPS shooter kit's mobile fire button: it aims the local player's weapon along the battle camera,
-// spread at random within the weapon's current spread angle, and fires it every frame while pressed.
+// spread at random within the weapon's current spread angle, fires it every frame while pressed and shows the rounds
+// left in the clip (RELOAD while the empty clip reloads).
 using SeltaRia.Core;
 using UnityEngine;
 using UnityEngine.EventSystems;
+using UnityEngine.UI;
 
 public class bl_FireButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandler
 {
+    public Text AmmoText;
     private bool _pressed;
 
     public void OnPointerDown(PointerEventData eventData)
@@ -33,5 +36,7 @@ public class bl_FireButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandl
         dispatcher.dispatch(NotificationType.SetTargetSpreadRandomRotation, aim);
 
         if (_pressed) weapon.Fire();
+        var ammo = weapon.GetAmmoCount(weapon.CurrentSlotIndex);
+        if (AmmoText != null) AmmoText.text = ammo > 0 || !weapon.IsReloading() ? ammo.ToString() : "RELOAD";
     }
 }
