@@ -155,6 +155,52 @@ public class CombatTests
         EngineHost.Run(0.3f);
         Assert.Equal(1f, Controller.GetCurrentSpread());
     }
+
+    [Fact]
+    public void Ability_ActivatesFromWidget_ShowsIndicatorForItsDuration_ReloadsBeforeNextUse()
+    {
+        // SniperRifle: ThroughShot (reload 15 s, 5 s) and Xray (reload 25 s, 8 s).
+        using var run = Battle(501);
+        var outline = Object.FindObjectOfType<cakeslice.OutlineList>();
+        Assert.Contains("Ability1 [button]\n  Icon <Xray>", run.Show());
+
+        run.Do("tap GameScreen/HUD/Abilities/Ability1", "wait 0.3");
+        Assert.True(outline.outlineActive);
+        var screen = run.Show();
+        Assert.Contains("AbilityTimer(Clone)/Text \"8\"", screen);
+        Assert.Contains("Timer \"24\"", screen);
+
+        run.Do("tap GameScreen/HUD/Abilities/Ability1");
+        Assert.Single(Object.FindObjectsOfType<ActiveAbilityTimer>());
+
+        run.Do("wait 7");
+        Assert.False(outline.outlineActive);
+        Assert.Empty(Object.FindObjectsOfType<ActiveAbilityTimer>());
+        Assert.Contains("Timer \"17\"", run.Show());
+
+        run.Do("wait 17");
+        Assert.DoesNotContain("Timer \"", run.Show().Replace("Timer \"\"", ""));
+        run.Do("tap GameScreen/HUD/Abilities/Ability1");
+        Assert.True(outline.outlineActive);
+    }
+
+    [Fact]
+    public void ThroughShot_FiresWhileReloading_SparesTheClip_AndHitsEveryUnitInLineOnce()
+    {
+        using var run = Battle();
+        var farBot = PhotonNetwork.Instantiate("Units/Bot", new Vector3(0, 0, 20), Quaternion.identity, 0, new object[] { Pistol })
+            .GetComponent<BaseDamageHandler>();
+        run.Do("wait 0.2");
+        var nearBot = Bot == farBot ? Object.FindObjectsOfType<ObstacleDamageHandler>().First(h => h != farBot) : Bot;
+
+        Controller.Fire();
+        Assert.True(Controller.IsReloading());
+        run.Do("tap GameScreen/HUD/Abilities/Ability0", "wait 1");
+        // Pistol 12 damage; the through bullet doubles it.
+        Assert.Equal(100 - 12 - 24, nearBot.HitPoints);
+        Assert.Equal(100 - 24, farBot.HitPoints);
+        Assert.Equal(11, Weapon.Capacity);
+    }
 }
 
 public class TestGameService : Service, IGameService
