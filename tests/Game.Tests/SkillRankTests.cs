@@ -6,8 +6,7 @@ using Xunit;
 
 public class SkillRankTests
 {
-    private static void Dispatch(NotificationType type, object data = null) =>
-        ((INotificationDispatcher)DIContainer.Resolve(typeof(INotificationDispatcher))).dispatch(type, data);
+    private static T Get<T>() => (T)DIContainer.Resolve(typeof(T));
 
     private static GameRun Start()
     {
@@ -16,13 +15,24 @@ public class SkillRankTests
         return run;
     }
 
+    // Until the Mastery tab and the lobby's rating panel open them, the screens are shown as they do.
     private static void Open(GameRun run, ViewName view)
     {
-        Dispatch(NotificationType.ShowDialog, ShowDialogNotificationParams.Get(view));
+        Get<INotificationDispatcher>().dispatch(NotificationType.ShowDialog, ShowDialogNotificationParams.Get(view));
         run.Do("wait 0.5");
     }
 
-    private static int Item(string code) => DBManager.skillTreeTable.GetRecordByCode(code).idItem;
+    private static SkillTreeRecord Tree(string code) => DBManager.skillTreeTable.GetRecordByCode(code);
+
+    private static void SetSkill(string code, int level)
+    {
+        var inventory = UserDBManager.userInventory;
+        inventory.ChangeItemCount(Tree(code).idItem, level - inventory.GetItemCount(Tree(code).idItem));
+        Get<INotificationDispatcher>().dispatch(NotificationType.UpdateSkills, null);
+    }
+
+    private static string Item(string show, string code) =>
+        show.Substring(show.IndexOf(code + " [button]")).Split('\n').Skip(1).TakeWhile(l => l.StartsWith("    ")).Aggregate("", (a, l) => a + l.Trim() + ";");
 
     // Job 13: the tree shows the points and the locks; a skill's info shows its values and price; Upgrade buys a level.
     [Fact]
@@ -33,25 +43,93 @@ public class SkillRankTests
         var tree = run.Show();
         Assert.Contains("Amount \"3\"", tree);
         Assert.Contains("SPEND 3 POINTS IN ASSAULT TO UNLOCK SCOUT", tree);
+        Assert.Equal("Bg;Icon;Lock;", Item(tree, "scout_range"));
 
         run.Do("tap assault_damage");
         var info = run.Show();
         Assert.Contains("Rank1 \"RANK 1 / 5\"\n    Amount \"+5%\"", info);
-        Assert.Contains("Amount \"+25%\"", info);
+        Assert.Contains("RankMax \"MAX RANK 5 / 5\"\n    Amount \"+25%\"", info);
         Assert.Contains("SkillPoints \"1\"\n    Coins \"100\"", info);
 
-        run.Do("tap SkillInfoUpgradeScreen/Upgrade", "tap assault_damage");
+        run.Do("tap SkillInfoUpgradeScreen/Upgrade");
+        Assert.Contains("Amount \"2\"", run.Show());
+        Assert.Contains("UpgradeFx", run.Show());
+        Assert.Equal("Bg;Icon;Count/Text \"1 / 5\";", Item(run.Show(), "assault_damage"));
+        Assert.Equal(400, UserDBManager.user.Current.coins);
+        Assert.Equal(1, UserDBManager.userInventory.GetItemCount(Tree("assault_damage").idItem));
+
+        run.Do("tap assault_damage");
         info = run.Show();
         Assert.Contains("Bar [fill 0.2]\n    Text \"1 / 5\"", info);
         Assert.Contains("Next \"NEXT RANK\"\n    Amount \"+10%\"", info);
         Assert.Contains("Coins \"150\"", info);
-        Assert.Contains("UpgradeFx", info);
-        Assert.Equal(400, UserDBManager.user.Current.coins);
-        Assert.Equal(2, UserDBManager.user.Current.skillPoints);
-        Assert.Equal(1, UserDBManager.userInventory.GetItemCount(Item("assault_damage")));
 
         var skill = Assert.Single(UserDBManager.userInventory.GetActiveSkills(UserDBManager.userInventory.GetActiveSkillTrees()));
         Assert.Equal((int)SkillType.IncDamage, skill.idSkill);
         Assert.Equal(0.05f, skill.mulParam, 3);
+    }
+
+    [Fact]
+    public void SkillCurves_ValuesAndCostsGrowPerLevel()
+    {
+        using var run = Start();
+        var damage = Tree("assault_damage");
+        Assert.Equal(new[] { 100, 150, 225, 338, 506 }, Enumerable.Range(0, 5).Select(damage.GetMoneyCost));
+        Assert.Equal(new[] { 1, 1, 1, 1, 1 }, Enumerable.Range(0, 5).Select(damage.GetSkillPointCost));
+
+        var damageSkill = DBManager.skillTable.GetRecordsBySkillTree(damage.id).Single();
+        Assert.Equal(new[] { "+0%", "+5%", "+10%", "+15%", "+20%", "+25%" }, Enumerable.Range(0, 6).Select(damageSkill.GetStringValue));
+        var clip = DBManager.skillTable.GetRecordsBySkillTree(Tree("blackops_clip").id).Single();
+        Assert.Equal("+10", clip.GetStringValue(5));
+
+        var multiply = new SkillRecord(null) { startValue = 0.1f, stepValue = 1.5f, idSkillProgressType = 1, idSkillApplyType = 1 };
+        Assert.Equal(0.225f, multiply.GetValue(3), 4);
+        var param = new SkillParam(multiply, 3);
+        Assert.Equal((0f, 0.225f), (param.addParam, param.mulParam));
+
+        // Each skill's own level and the block sums over its trees.
+        SetSkill("assault_damage", 2);
+        SetSkill("assault_health", 1);
+        SetSkill("scout_range", 4);
+        Assert.Equal(7, UserDBManager.userInventory.GetSkillCount());
+        Assert.Equal(new[] { 3, 4, 0 }, new[] { SkillBlockTypes.Assault, SkillBlockTypes.Scout, SkillBlockTypes.BlackOps }
+            .Select(UserDBManager.userInventory.GetBlockSkillCount));
+        Assert.Equal("1:2 2:1 4:4", string.Join(" ", UserDBManager.userInventory.GetActiveSkillTrees().Select(t => t.idSkillTree + ":" + t.level)));
+    }
+
+    [Fact]
+    public void SkillLocks_SpentPointsBlocksAndPlayerLevel()
+    {
+        using var run = Start();
+        Open(run, ViewName.SkillTreeScreen);
+        Assert.Equal("Bg;Icon;Lock;", Item(run.Show(), "assault_reload"));
+
+        SetSkill("assault_damage", 2);
+        run.Do("wait 0.1");
+        Assert.Equal("Bg;Icon;Count/Text \"0 / 5\";", Item(run.Show(), "assault_reload"));
+        Assert.Contains("TO UNLOCK SCOUT", run.Show());
+
+        // The Scout block opens at 3 Assault levels, but its skills wait for player level 2.
+        SetSkill("assault_health", 1);
+        run.Do("wait 0.1");
+        Assert.DoesNotContain("TO UNLOCK SCOUT", run.Show());
+        Assert.Equal("Bg;Icon;Lock;", Item(run.Show(), "scout_range"));
+        run.Do("tap scout_range");
+        var info = run.Show();
+        Assert.Contains("Requirements/Title \"REQUIREMENTS\"\n  Requirements/List/Item(Clone)/Text \"Player Level 2\"", info);
+        Assert.DoesNotContain("Upgrade [button]", info);
+        run.Do("tap SkillInfoUpgradeScreen/Close");
+
+        UserDBManager.user.Current.playerExp = 20;
+        SetSkill("scout_range", 0);
+        run.Do("wait 0.1");
+        Assert.Equal("Bg;Icon;Count/Text \"0 / 5\";", Item(run.Show(), "scout_range"));
+        Assert.Contains("TO UNLOCK BLACK OPS", run.Show());
+
+        // Too few skill points: Upgrade changes nothing and the info stays open.
+        UserDBManager.user.Current.skillPoints = 0;
+        run.Do("tap scout_range", "tap SkillInfoUpgradeScreen/Upgrade");
+        Assert.Contains("SkillInfoUpgradeScreen", run.Show());
+        Assert.Equal((0, 500), (UserDBManager.userInventory.GetItemCount(Tree("scout_range").idItem), UserDBManager.user.Current.coins));
     }
 }
