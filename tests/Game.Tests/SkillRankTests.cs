@@ -11,11 +11,11 @@ public class SkillRankTests
     private static GameRun Start()
     {
         var run = new GameRun();
-        run.Do("wait 5");
+        run.Do("wait 5", "tap Random", "tap Ok", "wait 0.5");
         return run;
     }
 
-    // Until the Mastery tab and the lobby's rating panel open them, the screens are shown as they do.
+    // Opens a screen as the game does, for the rule tests.
     private static void Open(GameRun run, ViewName view)
     {
         Get<INotificationDispatcher>().dispatch(NotificationType.ShowDialog, ShowDialogNotificationParams.Get(view));
@@ -39,7 +39,7 @@ public class SkillRankTests
     public void SkillTree_UpgradeRaisesLevelAndSpendsPointsAndCoins()
     {
         using var run = Start();
-        Open(run, ViewName.SkillTreeScreen);
+        run.Do("tap Mastery");
         var tree = run.Show();
         Assert.Contains("Amount \"3\"", tree);
         Assert.Contains("SPEND 3 POINTS IN ASSAULT TO UNLOCK SCOUT", tree);
