@@ -28,6 +28,7 @@ public class GameController : DIBehaviour
     [Inject] private IGameService _gameService;
 
     private bool _sideScreenShown;
+    private bool _clockRunning;
     private float _timeLeft;
 
     public GameObject PlayerUnit { get; private set; }
@@ -60,6 +61,9 @@ public class GameController : DIBehaviour
     private IEnumerator ShowTankChoose()
     {
         yield return new WaitForSeconds(versusShowTime);
+        // A match already under way (set up by other means) skips the choice.
+        if (phase != GamePhase.NotStarted)
+            yield break;
         dispatch(NotificationType.CloseDialog, CloseDialogNotificationParams.Get(ViewName.VersusScreen, true));
         dispatch(NotificationType.ShowDialog, ShowDialogNotificationParams.Get(ViewName.TankChooseScreen, DialogCreationOptions.None, (float)PhotonNetwork.time));
     }
@@ -98,6 +102,7 @@ public class GameController : DIBehaviour
         }
 
         _timeLeft = _gameService.GameMode.timeLimit;
+        _clockRunning = true;
         phase = GamePhase.Playing;
         // The HUD comes with its view.
         if (Resources.Load<GameObject>("Views/" + ViewName.GameScreen) != null)
@@ -112,7 +117,7 @@ public class GameController : DIBehaviour
 
     private void Update()
     {
-        if (phase != GamePhase.Playing)
+        if (phase != GamePhase.Playing || !_clockRunning)
             return;
 
         _timeLeft -= Time.deltaTime;

@@ -1,4 +1,6 @@
+using System.Linq;
 using SeltaRia.Core;
+using UnityEngine;
 using Xunit;
 
 /// <summary>
@@ -30,6 +32,113 @@ public class MatchTests
         var run = new GameRun();
         run.Do("wait 5", "type EnterNameDialog/Input Tester", "tap EnterNameDialog/Ok", "wait 1");
         return run;
+    }
+
+    [Fact]
+    public void Job15_ChooseLevel_StoresLevelAndChangesLobbyBackground()
+    {
+        using var run = Lobby();
+        run.Do("tap BattleScreen/Arena");
+        Assert.Contains("Level3 [button]\n    Name \"Factory\"", run.Show());
+        run.Do("tap ChooseLevelScreen/Level3");
+        Assert.Equal(5, UserDBManager.user.Current.selectedIdLevel);
+        Assert.Equal("Factory", EngineHost.Find("LobbyBgMain").GetComponent<MeshRenderer>().material.mainTexture.name);
+        Assert.DoesNotContain("ChooseLevelScreen", run.Show());
+    }
+
+    [Fact]
+    public void Job16_ToBattle_VersusScreenBetRoomAndLevel()
+    {
+        using var run = Lobby();
+        run.Do("tap BattleScreen/ToBattle");
+        var screen = run.Show();
+        Assert.Contains("Map \"Desert\"", screen);
+        Assert.Contains("You \"Tester\"", screen);
+        Assert.Contains("Enemy \"Bot\"", screen);
+        Assert.DoesNotContain("BattleScreen", screen);
+        Assert.True(UserDBManager.user.Current.hasBet);
+        Assert.Equal((int)SceneIDType.GAME_LEVEL, run.Scene);
+        Assert.Equal("Tester", PhotonNetwork.player.NickName);
+        Assert.Equal(3, PhotonNetwork.player.CustomProperties["TC"]);
+    }
+
+    [Fact]
+    public void Job17_WeaponThenSideStartsTheMatch()
+    {
+        using var run = Lobby();
+        run.Do("tap BattleScreen/ToBattle", "wait 3.5");
+        Assert.Contains("Grid/HangarTanksListItem(Clone)[2] [button]", run.Show());
+        Assert.Equal(GamePhase.NotStarted, Game.phase);
+        run.Do("tap TankChooseScreen/Grid/HangarTanksListItem[1]", "wait 1.5");
+        Assert.Equal(201, PhotonNetwork.player.CustomProperties["ITUC"]);
+        Assert.Contains("SideB [button]", run.Show());
+        run.Do("tap ChooseSideScreen/SideB");
+        Assert.Equal(GamePhase.Playing, Game.phase);
+        Assert.Equal(new Vector3(0f, 0f, 20f), Game.PlayerUnit.transform.position);
+        Assert.Equal(Team.Delta, Game.BotUnit.GetComponent<bl_AIShooterAgent>().CurrentTeam);
+        run.Do("wait 1.5");
+        Assert.DoesNotContain("ChooseSideScreen", run.Show());
+    }
+
+    [Fact]
+    public void Job18_WinShowsResultRewardsAndReturnsToLobby()
+    {
+        using var run = StartMatch(Lobby());
+        EndMatch(run, true);
+        Assert.Equal(GamePhase.GameEnd, Game.phase);
+        var screen = run.Show();
+        Assert.Contains("Result \"VICTORY\"", screen);
+        Assert.Contains("RatingIncome \"+30\"", screen);
+        Assert.Contains("EnemyTeam/ScoreRow(Clone)/Name \"Bot\"", screen);
+        run.Do("tap ResultScreen/Continue");
+        screen = run.Show();
+        Assert.Contains("Money \"40\"", screen);
+        Assert.Contains("CaseName \"", screen);
+        Assert.Equal(540, UserDBManager.user.Current.coins);
+        Assert.Equal(30, UserDBManager.user.Current.playerRaiting.GetValue());
+        Assert.NotEqual(0, UserDBManager.user.GetChestInSlot(1));
+
+        run.Do("tap ResultScreen/Exit");
+        Assert.Equal((int)SceneIDType.MAIN_MENU, run.Scene);
+        Assert.Null(PhotonNetwork.room);
+        screen = run.Show();
+        Assert.Contains("BoxWin/Container/Box <", screen);
+        Assert.Contains("Rank/Text \"Rank 2\"", screen);
+        Assert.Equal(1, Resolve<IPlayerDataService>().OldRank);   // the lobby opens the ranks screen
+    }
+
+    [Fact]
+    public void Result_AllSlotsFull_ChestGreyedAndNotStored()
+    {
+        using var run = StartMatch(Lobby());
+        for (var slot = 1; slot < 4; slot++) UserDBManager.user.SetChestToSlot(slot, 1);
+        EndMatch(run, true);
+        run.Do("tap ResultScreen/Continue");
+        Assert.Contains("AllSlotsFull \"All chest slots are full\"", run.Show());
+        Assert.Equal(-1, ResultDialog.FreeSlot);
+        Assert.Equal(new[] { 1, 1, 1, 1 }, new[] { 0, 1, 2, 3 }.Select(UserDBManager.user.GetChestInSlot));
+    }
+
+    [Fact]
+    public void Result_TimeUpIsADraw_ALossCostsRatingAndContinueLeaves()
+    {
+        using var run = Lobby();
+        run.Do("tap BattleScreen/ToBattle", "wait 3.5", "tap TankChooseScreen/Grid/HangarTanksListItem", "wait 1.5");
+        Resolve<IGameService>().GameMode.timeLimit = 2f;
+        run.Do("tap ChooseSideScreen/SideA", "wait 3");
+        Assert.Contains("Result \"DRAW\"", run.Show());
+        Assert.Equal(30, UserDBManager.user.Current.playerRaiting.GetValue());
+        run.Do("tap ResultScreen/Continue", "tap ResultScreen/Exit");
+
+        StartMatch(run);
+        Game.EndGame(false);
+        run.Do("wait 1.5");
+        var screen = run.Show();
+        Assert.Contains("Result \"DEFEAT\"", screen);
+        Assert.Contains("RatingIncome \"30\"", screen);
+        Assert.Equal(0, UserDBManager.user.Current.playerRaiting.GetValue());
+        run.Do("tap ResultScreen/Continue");
+        Assert.Equal((int)SceneIDType.MAIN_MENU, run.Scene);
     }
 
     [Fact]
