@@ -48,6 +48,9 @@ public class GameController : DIBehaviour
         _gameService.GameController = this;
         subscribe(NotificationType.StartGameWithSide, OnStartGameWithSide);
         subscribe(NotificationType.HealthPointsChange, OnHealthPointsChange);
+        // The result dialog asks for the HUD to go.
+        subscribe(NotificationType.HideGameScreen, (type, data) =>
+            dispatch(NotificationType.CloseDialog, CloseDialogNotificationParams.Get(ViewName.GameScreen, true)));
         StartCoroutine(ShowTankChoose());
     }
 
