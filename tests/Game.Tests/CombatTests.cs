@@ -11,40 +11,28 @@ public class CombatTests
     private const int Pistol = 101;
 
     /// <summary>
-    /// Until the match flow is joined: the lobby, then a level of the test's own holding the battle rig,
-    /// a local offline room, our unit with the weapon, a bot 10 m ahead, and GameScreen over it.
+    /// The lobby, then the match's level with a local offline room and the weapon chosen; the bot's
+    /// spawn point is moved 10 m ahead of ours, and the side choice starts the match (units, GameScreen).
     /// </summary>
     private static GameRun Battle(int idWeaponUpgrade = Pistol)
     {
         var run = new GameRun();
         run.Do("wait 5");
-        var game = (IGameService)DIContainer.Resolve(typeof(IGameService));
-        if (game == null)
-        {
-            var host = new GameObject("TestGameService");
-            Object.DontDestroyOnLoad(host);
-            game = host.AddComponent<TestGameService>();
-            DIContainer.Register(typeof(IGameService), game);
-        }
-        EngineHost.RegisterScene(CombatScene, "COMBAT", () => Object.Instantiate(Resources.Load<GameObject>("Levels/Battle")));
-        SceneManager.LoadScene(CombatScene);
-        EngineHost.Step();
-        game.GameController = new GameObject("GameController").AddComponent<GameController>();
-        game.GameController.phase = GamePhase.Playing;
-        game.GameMode = new GameObject("GameMode").AddComponent<BaseGameMode>();
-        game.GameMode.enemyPlayerName = "Bot";
-
         PhotonNetwork.offlineMode = true;
         PhotonNetwork.JoinRandomRoom();
-        PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "ITUS0", idWeaponUpgrade }, { "ITUS1", 0 }, { "ITUS2", 0 } });
-        PhotonNetwork.Instantiate("Units/Player", Vector3.zero, Quaternion.identity, 0, new object[] { idWeaponUpgrade });
-        PhotonNetwork.Instantiate("Units/Bot", new Vector3(0, 0, 10), Quaternion.identity, 0, new object[] { idWeaponUpgrade });
-        Dispatch(NotificationType.ShowDialog, ShowDialogNotificationParams.Get(ViewName.GameScreen, UI.DialogCreationOptions.NoShroud));
+        PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable
+            { { "ITUC", idWeaponUpgrade }, { "ITUS0", idWeaponUpgrade }, { "ITUS1", 0 }, { "ITUS2", 0 } });
+        SceneManager.LoadScene((int)SceneIDType.GAME_LEVEL);
+        run.Do("wait 0.1");
+        EngineHost.Find("SpawnB").transform.position = EngineHost.Find("SpawnA").transform.position + new Vector3(0, 0, 10);
+        Dispatch(NotificationType.StartGameWithSide, 0);
         return run.Do("wait 1");
     }
 
     private static void Dispatch(NotificationType type, object data) =>
         ((INotificationDispatcher)DIContainer.Resolve(typeof(INotificationDispatcher))).dispatch(type, data);
+
+    private static IGameService Game => (IGameService)DIContainer.Resolve(typeof(IGameService));
 
     private static BaseDamageHandler Bot => Object.FindObjectOfType<ObstacleDamageHandler>();
 
@@ -74,6 +62,7 @@ public class CombatTests
         Assert.True(Object.FindObjectOfType<bl_AIShooterAgent>().death);
         Assert.Contains("Ammo \"3\"", run.Show());
         Assert.NotNull(EngineHost.Find("GenericParticles"));
+        Assert.Equal(GamePhase.GameEnd, Game.GameController.phase);
     }
 
     [Fact]
@@ -91,7 +80,7 @@ public class CombatTests
     public void Damage_RefusedOutsidePlay_WhenZero_AndAfterDeath()
     {
         using var run = Battle();
-        var game = (IGameService)DIContainer.Resolve(typeof(IGameService));
+        var game = Game;
         var zone = Object.FindObjectOfType<BaseDamageZone>();
 
         game.GameController.phase = GamePhase.NotStarted;
@@ -114,6 +103,8 @@ public class CombatTests
     public void Weapon_ShotWaitsBetweenShots_LastRoundReloadsClip_FiringWhileReloadingDoesNothing()
     {
         using var run = Battle();
+        // The bot steps aside, so that the clip is not spent on ending the match.
+        Bot.transform.position += new Vector3(5, 0, 0);
         Controller.Fire();
         Assert.Equal(11, Weapon.Capacity);
         Assert.True(Controller.IsReloading());
@@ -188,7 +179,7 @@ public class CombatTests
     public void ThroughShot_FiresWhileReloading_SparesTheClip_AndHitsEveryUnitInLineOnce()
     {
         using var run = Battle();
-        var farBot = PhotonNetwork.Instantiate("Units/Bot", new Vector3(0, 0, 20), Quaternion.identity, 0, new object[] { Pistol })
+        var farBot = PhotonNetwork.Instantiate("Units/Bot", Bot.transform.position + new Vector3(0, 0, 10), Quaternion.identity, 0, new object[] { Pistol })
             .GetComponent<BaseDamageHandler>();
         run.Do("wait 0.2");
         var nearBot = Bot == farBot ? Object.FindObjectsOfType<ObstacleDamageHandler>().First(h => h != farBot) : Bot;
@@ -201,11 +192,4 @@ public class CombatTests
         Assert.Equal(100 - 24, farBot.HitPoints);
         Assert.Equal(11, Weapon.Capacity);
     }
-}
-
-public class TestGameService : Service, IGameService
-{
-    public GameController GameController { get; set; }
-    public BaseGameMode GameMode { get; set; }
-    public GameModeManager GameModeManager { get; set; }
 }
