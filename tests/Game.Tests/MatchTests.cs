@@ -120,10 +120,11 @@ public class MatchTests
     }
 
     [Fact]
-    public void Result_TimeUpIsADraw_ALossCostsRatingAndContinueLeaves()
+    public void Result_AutoPickThenTimeUpIsADraw_ALossCostsRatingAndContinueLeaves()
     {
         using var run = Lobby();
-        run.Do("tap BattleScreen/ToBattle", "wait 3.5", "tap TankChooseScreen/Grid/HangarTanksListItem", "wait 1.5");
+        run.Do("tap BattleScreen/ToBattle", "wait 15");  // the weapon is picked when time runs out
+        Assert.Contains(PhotonNetwork.player.CustomProperties["ITUC"], new object[] { 101, 201, 301 });
         Resolve<IGameService>().GameMode.timeLimit = 2f;
         run.Do("tap ChooseSideScreen/SideA", "wait 3");
         Assert.Contains("Result \"DRAW\"", run.Show());
