@@ -1,5 +1,4 @@
 using System.Collections;
-using Constants;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

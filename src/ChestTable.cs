@@ -118,8 +118,8 @@ public class ChestTable : DBTable
             sumWeights += GetRecordById<ChestRecord>(idChest).weight;
         }
 
-        // Subtracting weights until the value reaches zero or below selects a chest; with a zero
-        // weight sum, or every weight zero, the first candidate is returned, and an empty
+        // Subtracting weights until the value drops below zero selects a chest in proportion to
+        // its weight; with a zero weight sum the first candidate is returned, and an empty
         // candidate list returns null.
         int random = URandom.gameplay.Range(0, sumWeights);
 
@@ -127,7 +127,7 @@ public class ChestTable : DBTable
         {
             random -= GetRecordById<ChestRecord>(idChest).weight;
 
-            if (random <= 0)
+            if (random < 0 || sumWeights == 0)
             {
                 return GetRecordById<ChestRecord>(idChest);
             }

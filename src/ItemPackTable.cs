@@ -101,14 +101,15 @@ public class ItemPackTable : DBTable
             sumWeights += record.weight;
         }
 
-        // Subtracting until zero or below means a zero weight sum returns the first entry.
+        // Subtracting until below zero picks each entry in proportion to its weight; a zero weight
+        // sum returns the first entry.
         int random = URandom.core.Range(0, sumWeights);
 
         foreach (ItemPackRecord record in listOfItemsPackRecords)
         {
             random -= record.weight;
 
-            if (random <= 0)
+            if (random < 0 || sumWeights == 0)
             {
                 return record;
             }

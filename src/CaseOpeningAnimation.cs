@@ -1,0 +1,68 @@
+using UnityEngine;
+using UI;
+using SeltaRia.Core;
+
+/// <summary>
+/// The chest opening shown through the menu's case camera. CaseOpeningAnimationStart plays the
+/// "open" clip and CaseOpeningAnimationNextStepStart the "nextStep" clip of its Animator; the clips'
+/// events call the public methods below, which open CaseOpeningScreen and report the ends of the
+/// card and next-step animations. The card animator of CaseOpeningScreen carries one too, as the
+/// receiver of its own clip events.
+/// </summary>
+public class CaseOpeningAnimation : DIBehaviour
+{
+    /// <summary>
+    /// The Animator beside it, whose clips call the events below.
+    /// </summary>
+    public Animator Animator => GetComponent<Animator>();
+
+    protected override void onAppInitialized()
+    {
+        base.onAppInitialized();
+        subscribe(NotificationType.CaseOpeningAnimationStart, OnCaseOpeningAnimationStart);
+        subscribe(NotificationType.CaseOpeningAnimationNextStepStart, OnCaseOpeningAnimationNextStepStart);
+    }
+
+    private void OnCaseOpeningAnimationStart(NotificationType notificationType, object notificationParams)
+    {
+        Play("open");
+    }
+
+    private void OnCaseOpeningAnimationNextStepStart(NotificationType notificationType, object notificationParams)
+    {
+        Play("nextStep");
+    }
+
+    /// <summary>
+    /// A clip plays only on an active object; MainMenu switches the Animator off when it leaves the
+    /// case view, so it is switched on again here.
+    /// </summary>
+    private void Play(string trigger)
+    {
+        if (!isActiveAndEnabled || Animator == null)
+            return;
+
+        Animator.enabled = true;
+        Animator.SetTrigger(trigger);
+    }
+
+    //////////////////////////////////////////////////
+    //	Clip events.
+    // ////////////////////////////////////////////////
+
+    public void ShowCaseOpeningScreen()
+    {
+        dispatch(NotificationType.ShowDialog, Notifications.ShowDialogNotificationParams.Get(ViewName.CaseOpeningScreen,
+            DialogCreationOptions.DisplayWithoutAnimation | DialogCreationOptions.NoShroud));
+    }
+
+    public void RewardCardAnimationEnd()
+    {
+        dispatch(NotificationType.CaseOpeningRewardCardAnimationEnd);
+    }
+
+    public void NextStepEnded()
+    {
+        dispatch(NotificationType.CaseOpeningAnimationNextStepEnded);
+    }
+}
