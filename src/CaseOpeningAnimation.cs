@@ -3,18 +3,18 @@ using UI;
 using SeltaRia.Core;
 
 /// <summary>
-/// The chest opening shown through the menu's case camera. CaseOpeningAnimationStart plays the
-/// "open" clip and CaseOpeningAnimationNextStepStart the "nextStep" clip of its Animator; the clips'
-/// events call the public methods below, which open CaseOpeningScreen and report the ends of the
-/// card and next-step animations. The card animator of CaseOpeningScreen carries one too, as the
-/// receiver of its own clip events.
+/// The chest opening scene object of the main menu; MainMenu shows it for a case opening and turns
+/// it and its Animator off on every camera switch. CaseOpeningAnimationStart plays the "open" clip
+/// and CaseOpeningAnimationNextStepStart the "nextStep" clip; the clips' events call the public
+/// methods below, which open CaseOpeningScreen and report the ends of the card and next-step
+/// animations. The card animator of CaseOpeningScreen carries one too, as the receiver of its
+/// own clip events.
 /// </summary>
 public class CaseOpeningAnimation : DIBehaviour
 {
-    /// <summary>
-    /// The Animator beside it, whose clips call the events below.
-    /// </summary>
-    public Animator Animator => GetComponent<Animator>();
+    [SerializeField] private Animator _animator;
+
+    public Animator Animator => _animator;
 
     protected override void onAppInitialized()
     {
@@ -39,11 +39,11 @@ public class CaseOpeningAnimation : DIBehaviour
     /// </summary>
     private void Play(string trigger)
     {
-        if (!isActiveAndEnabled || Animator == null)
+        if (!isActiveAndEnabled || _animator == null)
             return;
 
-        Animator.enabled = true;
-        Animator.SetTrigger(trigger);
+        _animator.enabled = true;
+        _animator.SetTrigger(trigger);
     }
 
     //////////////////////////////////////////////////

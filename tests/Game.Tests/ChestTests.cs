@@ -2,9 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using Notifications;
 using SeltaRia.Core;
-using UnityEngine;
 using Xunit;
 
 public class ChestTests
@@ -13,21 +11,13 @@ public class ChestTests
 
     private static IPlayerDataService PlayerData => (IPlayerDataService)DIContainer.Resolve(typeof(IPlayerDataService));
 
-    private static void Dispatch(NotificationType type, object data = null) =>
-        ((INotificationDispatcher)DIContainer.Resolve(typeof(INotificationDispatcher))).dispatch(type, data);
-
-    private static GameRun Lobby()
+    // A new player named, in the lobby; setUp runs before the lobby shows its slots.
+    private static GameRun Lobby(Action setUp = null)
     {
         var run = new GameRun();
         run.Do("wait 5");
-        return run;
-    }
-
-    // Until the lobby's slots land: what a slot tap does.
-    private static void OpenSlot(GameRun run, int slot)
-    {
-        Dispatch(NotificationType.ShowDialog, ShowDialogNotificationParams.Get(ViewName.CasePreviewScreen, UI.DialogCreationOptions.None, slot));
-        run.Do("wait 0.5");
+        setUp?.Invoke();
+        return run.Do("type EnterNameDialog/Input Tester", "tap EnterNameDialog/Ok", "wait 1");
     }
 
     private static void StartedSecondsAgo(int slot, double seconds)
@@ -40,10 +30,9 @@ public class ChestTests
     [Fact]
     public void Job6_SlotPreview_StartUnlock_OtherSlotOnlyUnlockNow_UnlockNowPaysTheShrunkPrice()
     {
-        using var run = Lobby();
-        UserDBManager.user.SetChestToSlot(1, 2);
+        using var run = Lobby(() => UserDBManager.user.SetChestToSlot(1, 2));
 
-        OpenSlot(run, 0);
+        run.Do("tap BattleScreen/Chests/Slot0");
         var preview = run.Show();
         Assert.Contains("Header \"OPEN WOODEN CHEST!\"", preview);
         Assert.Contains("Coins/Amount \"20-40\"", preview);
@@ -55,14 +44,14 @@ public class ChestTests
         Assert.DoesNotContain("CasePreviewScreen", run.Show());
         Assert.InRange(UserDBManager.user.GetChestTimerInSlot(0), 29f, 30f);
 
-        OpenSlot(run, 1);
+        run.Do("tap BattleScreen/Chests/Slot1");
         preview = run.Show();
         Assert.Contains("Another chest is unlocking", preview);
         Assert.Contains("Price \"30\"", preview);
         Assert.DoesNotContain("StartUnlock", preview);
         run.Do("tap CasePreviewScreen/Close");
 
-        OpenSlot(run, 0);
+        run.Do("tap BattleScreen/Chests/Slot0");
         Assert.Contains("Price \"10\"", run.Show());
         StartedSecondsAgo(0, 15);
         run.Do("wait 1");
@@ -71,18 +60,56 @@ public class ChestTests
 
         Assert.Equal(95, User.gems);
         Assert.Equal(0, UserDBManager.user.GetChestInSlot(0));
-        Assert.NotEmpty(PlayerData.BoxOpenRewardList);
         Assert.DoesNotContain("CasePreviewScreen", run.Show());
+        Assert.DoesNotContain("BattleScreen", run.Show());
+    }
+
+    [Fact]
+    public void Job7_AReadyChestOpens_CardsOneByOne_ThenTheList_RewardsAreKept()
+    {
+        using var run = Lobby(() => StartedSecondsAgo(0, 31));
+        var cardsBefore = new[] { 11, 12, 13 }.ToDictionary(id => id, UserDBManager.userInventory.GetItemCount);
+
+        run.Do("tap BattleScreen/Chests/Slot0");
+        var rewards = PlayerData.BoxOpenRewardList.OrderBy(r => r.idItem).ToList();
+        Assert.Equal(0, UserDBManager.user.GetChestInSlot(0));
+        Assert.Equal(MoneyType.Coins, rewards[0].moneyType);
+        Assert.DoesNotContain("BattleScreen", run.Show());
+
+        run.Do("wait 1");
+        Assert.Contains($"Card/Money/Count \"{rewards[0].count}\"", run.Show());
+        foreach (var card in rewards.Skip(1))
+        {
+            run.Do("tap CaseOpeningScreen");
+            var screen = run.Show();
+            Assert.Contains($"Info/Name \"{DBManager.weaponTable.GetRecordByItemId(card.idItem).weaponName.ToUpper()}\"", screen);
+            Assert.Contains($"Info/Cards \"x{card.count}\"", screen);
+            Assert.Contains("Info/Level \"LEVEL 1\"", screen);
+        }
+
+        run.Do("tap CaseOpeningScreen", "wait 1");
+        var list = run.Show();
+        Assert.Equal(rewards.Count, list.Split('\n').Count(l => l.Contains("/Count \"") || l.Contains("/Cards \"x")));
+        run.Do("tap CaseOpeningScreen");
+
+        var lobby = run.Show();
+        Assert.DoesNotContain("CaseOpeningScreen", lobby);
+        Assert.Contains("BattleScreen", lobby);
+        Assert.Equal(500 + rewards[0].count, User.coins);
+        foreach (var card in rewards.Skip(1))
+            Assert.Equal(cardsBefore[card.idItem] + card.count, UserDBManager.userInventory.GetItemCount(card.idItem));
     }
 
     [Fact]
     public void UnlockNow_WithTooFewGems_ChangesNothing()
     {
-        using var run = Lobby();
-        UserDBManager.user.StartOpenChestInSlot(0);
-        UserDBManager.user.AddMoney(MoneyType.Gems, -95);
+        using var run = Lobby(() =>
+        {
+            UserDBManager.user.StartOpenChestInSlot(0);
+            UserDBManager.user.AddMoney(MoneyType.Gems, -95);
+        });
 
-        OpenSlot(run, 0);
+        run.Do("tap BattleScreen/Chests/Slot0");
         run.Do("tap CasePreviewScreen/UnlockNow");
 
         Assert.Equal(5, User.gems);
