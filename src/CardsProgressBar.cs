@@ -3,34 +3,51 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Progress of the cards collected toward an upgrade: "count/max" and a fill; set MaxCount, then
-/// Count. Full when Count reaches MaxCount.
+/// Card-collection bar of a weapon: cards held out of the cards its next level costs, as a fill
+/// and a "count/max" label. Callers set MaxCount first, then Count.
 /// </summary>
 public class CardsProgressBar : MonoBehaviour
 {
-    [SerializeField] private TextMeshProUGUI _countText;
-    [SerializeField] private Image _fill;
+    [SerializeField]
+    private Image _fill;
+
+    [SerializeField]
+    private TextMeshProUGUI _countText;
 
     private int _count;
     private int _maxCount;
 
-    public int MaxCount
-    {
-        get => _maxCount;
-        set { _maxCount = value; Refresh(); }
-    }
-
     public int Count
     {
-        get => _count;
-        set { _count = value; Refresh(); }
+        get { return _count; }
+        set
+        {
+            _count = value;
+            UpdateView();
+        }
     }
 
-    public bool IsFull => _count >= _maxCount;
-
-    private void Refresh()
+    public int MaxCount
     {
-        _countText.text = string.Format("{0}/{1}", _count, _maxCount);
-        _fill.fillAmount = _maxCount > 0 ? Mathf.Clamp01((float)_count / _maxCount) : 1f;
+        get { return _maxCount; }
+        set
+        {
+            _maxCount = value;
+            UpdateView();
+        }
+    }
+
+    /// <summary>
+    /// Enough cards for the level; a bar without a cost (MaxCount 0) is never full.
+    /// </summary>
+    public bool IsFull
+    {
+        get { return _maxCount > 0 && _count >= _maxCount; }
+    }
+
+    private void UpdateView()
+    {
+        _fill.fillAmount = _maxCount > 0 ? Mathf.Clamp01((float)_count / _maxCount) : 0f;
+        _countText.text = $"{_count}/{_maxCount}";
     }
 }
