@@ -65,10 +65,13 @@ public class ChestTests
     }
 
     [Fact]
-    public void Job7_AReadyChestOpens_CardsOneByOne_ThenTheList_RewardsAreKept()
+    public void Job7_AReadyEpicChestOpens_NewCardsOneByOne_ThenTheList_RewardsAreKept()
     {
-        using var run = Lobby(() => StartedSecondsAgo(0, 31));
-        var cardsBefore = new[] { 11, 12, 13 }.ToDictionary(id => id, UserDBManager.userInventory.GetItemCount);
+        using var run = Lobby(() =>
+        {
+            UserDBManager.user.SetChestToSlot(0, 4);
+            StartedSecondsAgo(0, 1801);
+        });
 
         run.Do("tap BattleScreen/Chests/Slot0");
         var rewards = PlayerData.BoxOpenRewardList.OrderBy(r => r.idItem).ToList();
@@ -80,16 +83,23 @@ public class ChestTests
         Assert.Contains($"Card/Money/Count \"{rewards[0].count}\"", run.Show());
         foreach (var card in rewards.Skip(1))
         {
+            // Epic and rare weapons the player did not own: each arrives NEW, unlocked by its first card.
             run.Do("tap CaseOpeningScreen");
             var screen = run.Show();
-            Assert.Contains($"Info/Name \"{DBManager.weaponTable.GetRecordByItemId(card.idItem).weaponName.ToUpper()}\"", screen);
+            var weapon = DBManager.weaponTable.GetRecordByItemId(card.idItem);
+            var rarity = card.idItem == 16 ? "EPIC" : "RARE";
+            Assert.Contains($"Info/Name \"{weapon.weaponName.ToUpper()}\"", screen);
             Assert.Contains($"Info/Cards \"x{card.count}\"", screen);
+            Assert.Contains($"Info/Rarity \"{rarity} WEAPON\"", screen);
             Assert.Contains("Info/Level \"LEVEL 1\"", screen);
+            Assert.Contains("Info/New \"NEW\"", screen);
+            Assert.Contains($"Count \"{card.count - 1}/", screen);
         }
 
         run.Do("tap CaseOpeningScreen", "wait 1");
         var list = run.Show();
-        Assert.Equal(rewards.Count, list.Split('\n').Count(l => l.Contains("/Count \"") || l.Contains("/Cards \"x")));
+        Assert.Equal(rewards.Count - 1, list.Split('\n').Count(l => l.Contains("TanksListItem(Clone)") && l.Contains("/Cards \"x")));
+        Assert.Contains($"MoneyListItem(Clone)/Count \"{rewards[0].count}\"", list);
         run.Do("tap CaseOpeningScreen");
 
         var lobby = run.Show();
@@ -97,7 +107,11 @@ public class ChestTests
         Assert.Contains("BattleScreen", lobby);
         Assert.Equal(500 + rewards[0].count, User.coins);
         foreach (var card in rewards.Skip(1))
-            Assert.Equal(cardsBefore[card.idItem] + card.count, UserDBManager.userInventory.GetItemCount(card.idItem));
+        {
+            var weapon = DBManager.weaponTable.GetRecordByItemId(card.idItem);
+            Assert.True(UserDBManager.userInventory.HasItem(DBManager.weaponUpgradeTable.GetCurrentWeaponUpgradeRecord(weapon.id).idItem));
+            Assert.Equal(card.count - 1, UserDBManager.userInventory.GetItemCount(card.idItem));
+        }
     }
 
     [Fact]
