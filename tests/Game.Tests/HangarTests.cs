@@ -1,8 +1,6 @@
 using System.Linq;
-using Notifications;
 using SeltaRia.Core;
 using TMPro;
-using UI;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -11,14 +9,9 @@ public class HangarTests
 {
     private const string List = "HangarScreen/List/Content/";
 
-    // Fresh profile in the main menu with the hangar open.
-    private static GameRun Hangar()
-    {
-        var run = new GameRun().Do("wait 3");
-        var d = (INotificationDispatcher)DIContainer.Resolve(typeof(INotificationDispatcher));
-        d.dispatch(NotificationType.ShowDialog, ShowDialogNotificationParams.Get(ViewName.HangarScreen, DialogCreationOptions.NoShroud));
-        return run.Do("wait 0.2");
-    }
+    // Fresh profile, named, in the main menu's Hangar tab.
+    private static GameRun Hangar() =>
+        new GameRun().Do("wait 3", "tap EnterNameDialog/Random", "tap EnterNameDialog/Ok", "tap MainMenuPanel/Hangar");
 
     private static string Text(string path)
     {
@@ -51,6 +44,35 @@ public class HangarTests
     }
 
     [Fact]
+    public void InfoUpgrade_SpendsCoinsAndCards_MovesSlot_ShowsRewardThenLevelUp()
+    {
+        using var run = Hangar();
+        run.Do("tap HangarScreen/Slots/Slot0");
+        Assert.Equal("Pistol", Text("InfoUpgradeScreen/Title"));
+        Assert.Equal("4/4", Text("InfoUpgradeScreen/Cards/Count"));
+        Assert.Equal("200", Text("InfoUpgradeScreen/Upgrade/Price"));
+        Assert.Contains("+2", Text("InfoUpgradeScreen/Params/P0/Value"));
+
+        run.Do("tap InfoUpgradeScreen/Upgrade");
+        Assert.Equal(300, User.coins);
+        Assert.Equal(0, Count(11));
+        Assert.Equal(1, Count(102));
+        Assert.Equal(102, User.weaponSlots[0]);
+        Assert.False(Shown("InfoUpgradeScreen"));
+        Assert.Equal("Level 1", Text("TankUpgradeScreen/OldLevel"));
+        Assert.Equal("Level 2", Text("TankUpgradeScreen/NewLevel"));
+        Assert.Equal("20", Text("TankUpgradeScreen/Exp/Value"));
+        Assert.Equal("1", Text("TankUpgradeScreen/SkillPoints/Value"));
+
+        run.Do("tap TankUpgradeScreen/Close");
+        Assert.Equal("Level 2", Text("HangarScreen/Slots/Slot0/Level"));
+        Assert.True(Shown("LevelUpScreen"));
+        run.Do("tap LevelUpScreen/Ok");
+        Assert.False(Shown("LevelUpScreen"));
+        Assert.False(Shown("Shroud"));
+    }
+
+    [Fact]
     public void UpgradeLookup_CurrentIsLastOfUnbrokenOwnedRun_NextIsOneAbove()
     {
         using var run = new GameRun().Do("wait 3");
@@ -73,5 +95,65 @@ public class HangarTests
         UserDBManager.userInventory.ChangeItemCount(403, 1);
         Assert.Equal(401, db.GetCurrentWeaponUpgradeByWeaponId(401).id);
         Assert.Equal(402, db.GetNextWeaponUpgradeByUpgradeId(401).id);
+    }
+
+    [Fact]
+    public void CardProgress_FullOnlyAtCost_EnablesUpgrade_NoGainsWithoutCards()
+    {
+        using var run = Hangar();
+        UserDBManager.userInventory.AddItem(13, 2);
+        run.Do("tap HangarScreen/Slots/Slot2");
+        Assert.Equal("2/3", Text("InfoUpgradeScreen/Cards/Count"));
+        Assert.Equal("[button disabled]", Describe("InfoUpgradeScreen/Upgrade"));
+        Assert.DoesNotContain("color", Text("InfoUpgradeScreen/Params/P0/Value"));
+
+        run.Do("tap InfoUpgradeScreen/Close");
+        Assert.Equal("2/3", Text("HangarScreen/Slots/Slot2/Cards/Count"));
+        UserDBManager.userInventory.AddItem(13, 1);
+        run.Do("tap HangarScreen/Slots/Slot2");
+        Assert.Equal("[button]", Describe("InfoUpgradeScreen/Upgrade"));
+
+        // Not owned, no cards: a bar of 0/0 is not full, so no next-level gains are offered.
+        run.Do("tap InfoUpgradeScreen/Close", "tap " + List + "Epic70001");
+        Assert.Equal("Burst Rifle", Text("InfoUpgradeScreen/Title"));
+        Assert.DoesNotContain("color", Text("InfoUpgradeScreen/Params/P0/Value"));
+        Assert.False(Shown("InfoUpgradeScreen/Use"));
+    }
+
+    [Fact]
+    public void UseThenSlotTap_EquipsFreeWeapon_SwapsEquippedOne()
+    {
+        using var run = Hangar();
+        UserDBManager.userInventory.ChangeItemCount(401, 1);
+        run.Do("tap HangarScreen/Slots/Slot0", "tap InfoUpgradeScreen/Close");
+        run.Do("tap " + List + "Rare8000", "tap InfoUpgradeScreen/Use");
+        Assert.True(Shown("HangarScreen/Slots/Slot1/Arrow"));
+        run.Do("tap HangarScreen/Slots/Slot1");
+        Assert.Equal(new[] { 101, 401, 301 }, User.weaponSlots);
+        Assert.False(Shown("HangarScreen/Slots/Slot1/Arrow"));
+
+        run.Do("tap HangarScreen/Slots/Slot0", "tap InfoUpgradeScreen/Use", "tap HangarScreen/Slots/Slot2");
+        Assert.Equal(new[] { 301, 401, 101 }, User.weaponSlots);
+        Assert.False(Shown("InfoUpgradeScreen"));
+    }
+
+    [Fact]
+    public void Upgrade_WithTooFewCoins_ChangesNothing()
+    {
+        using var run = Hangar();
+        User.coins = 199;
+        run.Do("tap HangarScreen/Slots/Slot0", "tap InfoUpgradeScreen/Upgrade");
+        Assert.Equal(199, User.coins);
+        Assert.Equal(4, Count(11));
+        Assert.Equal(0, Count(102));
+        Assert.Equal(101, User.weaponSlots[0]);
+        Assert.True(Shown("InfoUpgradeScreen"));
+        Assert.False(Shown("TankUpgradeScreen"));
+    }
+
+    private static string Describe(string path)
+    {
+        var b = EngineHost.Find(path).GetComponent<Button>();
+        return b.IsInteractable() ? "[button]" : "[button disabled]";
     }
 }
