@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
@@ -17,6 +18,9 @@ public sealed class GameRun : IDisposable
     {
         ProfilePath = profilePath ?? Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
         Console.SetOut(_console);
+        // A new process: the session's rate-us count starts again.
+        typeof(RateUsGame).GetField("_count", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+        typeof(RateUsGame).GetField("_appVersion", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, "");
         Program.Start(ProfilePath);
     }
 
