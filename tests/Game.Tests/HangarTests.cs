@@ -14,10 +14,8 @@ public class HangarTests
     // Fresh profile in the main menu with the hangar open.
     private static GameRun Hangar()
     {
-        var run = new GameRun().Do("wait 3");
-        var d = (INotificationDispatcher)DIContainer.Resolve(typeof(INotificationDispatcher));
-        d.dispatch(NotificationType.ShowDialog, ShowDialogNotificationParams.Get(ViewName.HangarScreen, DialogCreationOptions.NoShroud));
-        return run.Do("wait 0.2");
+        // The lobby is built once a name is given; the hangar opens from its tab.
+        return new GameRun().Do("wait 3", "type EnterNameDialog/Input Tester", "tap EnterNameDialog/Ok", "tap MainMenuPanel/Hangar");
     }
 
     private static string Text(string path)
