@@ -32,22 +32,31 @@ public class NewsReader : Service
 
     public override void run()
     {
+        // A fresh start forgets what an earlier run found.
         CurrentVersionValid = CurrentVersionType.unknown;
+        VersionDownloaded = null;
         base.run();
-        if (!string.IsNullOrEmpty(_applicationSettings.latestVersionSource))
-            StartCoroutine(download(_applicationSettings.latestVersionSource));
+
+        var source = _applicationSettings.latestVersionSource ?? string.Empty;
+        var file = Path.Combine(Application.persistentDataPath, source);
+        if (source.StartsWith("http://") || source.StartsWith("https://"))
+            StartCoroutine(download(new HttpClient().GetStringAsync(source)));
+        else if (File.Exists(file))
+            report(File.ReadAllText(file));
     }
 
-    private IEnumerator download(string source)
+    private IEnumerator download(Task<string> request)
     {
-        Task<string> task = source.StartsWith("http://") || source.StartsWith("https://")
-            ? new HttpClient().GetStringAsync(source)
-            : File.ReadAllTextAsync(Path.Combine(Application.persistentDataPath, source));
-        while (!task.IsCompleted)
+        while (!request.IsCompleted)
             yield return null;
-        if (task.IsFaulted || !Version.TryParse(task.Result.Trim(), out var latest)
-            || !Version.TryParse(Application.version, out var current))
-            yield break;
+        if (request.IsCompletedSuccessfully)
+            report(request.Result);
+    }
+
+    private static void report(string latestVersion)
+    {
+        if (!Version.TryParse(latestVersion.Trim(), out var latest) || !Version.TryParse(Application.version, out var current))
+            return;
 
         CurrentVersionValid = current < latest ? CurrentVersionType.earlier : CurrentVersionType.actual;
         VersionDownloaded?.Invoke(CurrentVersionValid);

@@ -1,4 +1,5 @@
 using System.IO;
+using Lean.Touch;
 using SeltaRia.Core;
 using TMPro;
 using UnityEngine;
@@ -146,6 +147,48 @@ public class MainMenuTests
         Assert.Equal(MainMenuTab.Shop, PlayerData.MainMenuTab);
         Assert.Contains("MainMenuPanel/Shop [button disabled]", run.Show());
         Assert.DoesNotContain("BattleScreen", run.Show());
+    }
+
+    private static bool Enabled<T>(string path) where T : Behaviour => EngineHost.Find(path).GetComponent<T>().enabled;
+
+    [Fact]
+    public void Tabs_OpenTheirScreens_SwitchCamerasAndMoveWeapons()
+    {
+        using var run = Lobby();
+        run.Do("tap MainMenuPanel/Hangar");
+        Assert.True(Active("HangarScreen") && !Active("BattleScreen"));
+        Assert.Contains("MainMenuPanel/Hangar [button disabled]", run.Show());
+        Assert.True(Enabled<Camera>("MainMenu/HangarCamera") && !Enabled<Camera>("MainMenu/LobbyCamera"));
+        Assert.True(Enabled<LeanPitchYawSmooth>("MainMenu/HangarCamera") && !Enabled<LeanCameraDollySmooth>("MainMenu/LobbyCamera"));
+        Assert.Equal(EngineHost.Find("MainMenu/HangarWeapon1").transform.position, EngineHost.Find("Shotgun").transform.position);
+
+        run.Do("tap MainMenuPanel/Mastery");
+        Assert.False(Active("HangarScreen"));
+        Assert.Contains("MainMenuPanel/Mastery [button disabled]", run.Show());
+
+        run.Do("tap MainMenuPanel/Lobby");
+        Assert.True(Active("BattleScreen/ToBattle"));
+        Assert.True(Enabled<Camera>("MainMenu/LobbyCamera") && !Enabled<Camera>("MainMenu/HangarCamera"));
+        Assert.True(Enabled<LeanPitchYawSmooth>("MainMenu/SoldierLobby") && !Enabled<LeanPitchYawSmooth>("MainMenu/HangarCamera"));
+        Assert.Equal(EngineHost.Find("MainMenu/LobbyWeapon1").transform.position, EngineHost.Find("Shotgun").transform.position);
+    }
+
+    [Fact]
+    public void NewsReader_ComparesTheLatestVersionInTheProfileWithThisBuild()
+    {
+        using var unknown = new GameRun().Do("wait 2");
+        Assert.Equal(NewsReader.CurrentVersionType.unknown, NewsReader.CurrentVersionValid);
+
+        var versionFile = Path.Combine(unknown.ProfilePath, "LatestVersion.txt");
+        File.WriteAllText(versionFile, Application.version + "\n");
+        using var actual = unknown.Restart().Do("wait 2");
+        Assert.Equal(NewsReader.CurrentVersionType.actual, NewsReader.CurrentVersionValid);
+        Assert.DoesNotContain("New update available!", actual.Show());
+
+        File.WriteAllText(versionFile, "1.10");
+        using var outdated = actual.Restart().Do("wait 2");
+        Assert.Equal(NewsReader.CurrentVersionType.earlier, NewsReader.CurrentVersionValid);
+        Assert.Contains("New update available!", outdated.Show());
     }
 
     [Fact]
