@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using Lean.Touch;
 using SeltaRia.Core;
 using TMPro;
@@ -189,6 +190,25 @@ public class MainMenuTests
         using var outdated = actual.Restart().Do("wait 2");
         Assert.Equal(NewsReader.CurrentVersionType.earlier, NewsReader.CurrentVersionValid);
         Assert.Contains("New update available!", outdated.Show());
+    }
+
+    [Fact]
+    public void LobbySlot_ReadyChestOpens_GrantsRewardsAndStartsTheCaseOpening()
+    {
+        using var run = Lobby();
+        UserDBManager.user.Current.idChestStartOpenTimeSlot0 = System.DateTime.UtcNow.AddHours(-1);
+        UserDBManager.Save();
+        run.Do("wait 0.1");
+        Assert.Equal("OPEN", Text("BattleScreen/Chests/Slot0/Chest/State"));
+
+        run.Do("tap BattleScreen/Chests/Slot0");
+        Assert.Equal(0, UserDBManager.user.GetChestInSlot(0));
+        var rewards = PlayerData.BoxOpenRewardList;
+        Assert.NotEmpty(rewards);
+        var coins = rewards.Where(r => r.idItem <= 0 && r.moneyType == MoneyType.Coins).Sum(r => r.count);
+        Assert.Equal(500 + coins, UserDBManager.user.Current.coins);
+        Assert.True(Active("MainMenu/CaseOpeningAnimation") && Enabled<Camera>("MainMenu/OpenCaseCamera"));
+        Assert.False(Active("BattleScreen") || Active("MainMenuPanel"));
     }
 
     [Fact]
