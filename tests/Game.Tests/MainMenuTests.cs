@@ -146,8 +146,10 @@ public class MainMenuTests
 
         run.Do("tap TopPanel/Gems/Add");
         Assert.Equal(MainMenuTab.Shop, PlayerData.MainMenuTab);
-        Assert.Contains("MainMenuPanel/Shop [button disabled]", run.Show());
-        Assert.DoesNotContain("BattleScreen", run.Show());
+        var shop = run.Show();
+        Assert.Contains("MainMenuPanel/Shop [button disabled]", shop);
+        Assert.Contains("ShopScreen/BankButton [button disabled]", shop);
+        Assert.DoesNotContain("BattleScreen", shop);
     }
 
     private static bool Enabled<T>(string path) where T : Behaviour => EngineHost.Find(path).GetComponent<T>().enabled;
@@ -164,7 +166,7 @@ public class MainMenuTests
         Assert.Equal(EngineHost.Find("MainMenu/HangarWeapon1").transform.position, EngineHost.Find("Shotgun").transform.position);
 
         run.Do("tap MainMenuPanel/Mastery");
-        Assert.False(Active("HangarScreen"));
+        Assert.True(Active("SkillTreeScreen") && !Active("HangarScreen"));
         Assert.Contains("MainMenuPanel/Mastery [button disabled]", run.Show());
 
         run.Do("tap MainMenuPanel/Lobby");
