@@ -21,7 +21,9 @@ public class BattleScreen : BaseDialogController
     [Inject]
     private IPlayerDataService _playerDataService;
     [Inject]
-    private IRenbeNoMultiplayerService _renbeNoMultiplayerService; [Inject] private IDialogsService ty;
+    private IRenbeNoMultiplayerService _renbeNoMultiplayerService;
+    [Inject]
+    private IDialogsService _dialogsService;
 
     [SerializeField]
     private Button _toBattleButton;
@@ -215,7 +217,7 @@ public class BattleScreen : BaseDialogController
             if(_lastConnected == false)
             {
                 // An alert already on top is left in place rather than stacked.
-                if(ty.GetLastDialog() is AlertDialog)
+                if(_dialogsService.GetLastDialog() is AlertDialog)
                     return;
                 dispatch(NotificationType.CloseDialog, CloseDialogNotificationParams.Get(ViewName.Alert, true));
                 var alertParams = new ShowAlertNotificationParams
@@ -229,7 +231,7 @@ public class BattleScreen : BaseDialogController
                 };
                 dispatch(NotificationType.ShowAlert, alertParams);
             }
-            else if (ty.GetLastDialog() is AlertDialog)
+            else if (_dialogsService.GetLastDialog() is AlertDialog)
             {
                 dispatch(NotificationType.CloseDialog, CloseDialogNotificationParams.Get(ViewName.Alert, true));
             }
