@@ -35,7 +35,7 @@ public static class Program
     }
 
     /// <summary>
-    /// One command of the Player's language: show, tap, drag, type, key, wait, quit.
+    /// One command of the Player's language: show, tap, drag, type, key, network, wait, quit.
     /// </summary>
     public static void Execute(string line)
     {
@@ -70,6 +70,10 @@ public static class Program
                 break;
             case "key":
                 EngineHost.Key(parts[1]);
+                break;
+            case "network":
+                if (parts[1] == "off") PhotonNetwork.SimulateConnectionLost();
+                else PhotonNetwork.SimulateConnectionRestored();
                 break;
             case "wait":
                 EngineHost.Run(float.Parse(parts[1], CultureInfo.InvariantCulture));

@@ -1,3 +1,5 @@
+using System.IO;
+using System.Text.RegularExpressions;
 using Notifications;
 using SeltaRia.Core;
 using UI.Dialogs;
@@ -45,5 +47,44 @@ public class AlertTests
         run.Do("tap Shroud[1]"); // Shroud[0] is behind EnterNameDialog
         Assert.Null(noneResult());
         Assert.NotNull(EngineHost.Find("Alert/Wheel"));
+    }
+
+    private static GameRun Lobby() =>
+        new GameRun().Do("wait 2", "type EnterNameDialog/Input Tester", "tap EnterNameDialog/Ok", "wait 1");
+
+    [Fact]
+    public void ConnectionLost_ShowsTheAlertOnceInTheLobby_ItsReturnClosesIt()
+    {
+        using var run = Lobby();
+        run.Do("network off", "wait 1");
+        Assert.Single(Regex.Matches(run.Show(), "Connection Lost"));
+
+        run.Do("network on");
+        Assert.Null(EngineHost.Find("Alert"));
+        Assert.NotNull(EngineHost.Find("BattleScreen/ToBattle"));
+    }
+
+    [Fact]
+    public void OutdatedVersion_ClosesEveryScreen_UpdateOpensTheStoreAndQuits()
+    {
+        var profile = Path.Combine(Path.GetTempPath(), "game-tests", System.Guid.NewGuid().ToString("N"));
+        Directory.CreateDirectory(profile);
+        File.WriteAllText(Path.Combine(profile, "LatestVersion.txt"), "99.0");
+
+        using var run = new GameRun(profile).Do("wait 3");
+        Assert.Contains("New update available!", run.Show());
+        Assert.Null(EngineHost.Find("EnterNameDialog"));
+
+        run.Do("tap Alert/Ok");
+        Assert.Contains("OpenURL: market://details?id=com.example.shootergame", run.Output);
+        Assert.True(EngineHost.QuitRequested);
+    }
+
+    [Fact]
+    public void ButtonPress_PlaysTheClickSoundOfTheGameData()
+    {
+        using var run = Lobby();
+        run.Do("tap MainMenuPanel/Hangar");
+        Assert.Contains("Sound: Click", run.Output);
     }
 }
