@@ -104,7 +104,7 @@ public class MatchTests
         screen = run.Show();
         Assert.Contains("BoxWin/Container/Box <", screen);
         Assert.Contains("Rank/Text \"Rank 2\"", screen);
-        Assert.Equal(1, Resolve<IPlayerDataService>().OldRank);   // the lobby opens the ranks screen
+        Assert.Contains("RankUp/From \"Rank 1\"\n  RankUp/To \"Rank 2\"", screen);   // the lobby opens the ranks screen with the rank-up
     }
 
     [Fact]

@@ -132,4 +132,63 @@ public class SkillRankTests
         Assert.Contains("SkillInfoUpgradeScreen", run.Show());
         Assert.Equal((0, 500), (UserDBManager.userInventory.GetItemCount(Tree("scout_range").idItem), UserDBManager.user.Current.coins));
     }
+
+    // Job 14: a raised rank plays the rank-up from the old rank to the new, then the list centres on the new rank.
+    [Fact]
+    public void Ranks_RankUpPlaysThenListCentresOnRank()
+    {
+        using var run = Start();
+        UserDBManager.user.Current.playerRaiting = new SafeInt(100);
+        UserDBManager.user.Current.playerRank = new SafeInt(3);
+        Get<IPlayerDataService>().OldRank = 2;
+        run.Do("tap Mastery", "tap Lobby");
+        var show = run.Show();
+        Assert.Contains("RankUp/From \"Rank 2\"\n  RankUp/To \"Rank 3\"\n  RankUp/Rank/Icon <Rank2>", show);
+        Assert.DoesNotContain("RankListItem", show);
+
+        run.Do("wait 1");
+        Assert.Contains("RankUp/Rank/Icon <Rank3>", run.Show());
+        Assert.DoesNotContain("NEW MAPS", run.Show());
+
+        run.Do("wait 1");
+        show = run.Show();
+        Assert.Contains("RankUp/Unlocks/Features/Holder/Text \"Third Weapon Slot\"", show);
+        Assert.Contains("Name \"Burst Rifle\"", show);
+        Assert.Contains("MapItem(Clone)\n    Name \"Factory\"", show);
+
+        run.Do("wait 1");
+        show = run.Show();
+        Assert.DoesNotContain("RankUp/", show);
+        Assert.Equal(8, show.Split('\n').Count(l => l.Contains("/Rank/Index \"Rank ")));
+        Assert.Contains("RankListItem(Clone)[2]/Rating/Value \"100\"", show);
+        Assert.Equal(0, Get<IPlayerDataService>().OldRank);
+
+        run.Do("tap RanksScreen/List/Right", "wait 0.5");
+        show = run.Show();
+        Assert.Contains("RankListItem(Clone)[3]/Rating/Value \"200\"", show);
+        Assert.DoesNotContain("[2]/Rating", show);
+    }
+
+    [Fact]
+    public void RankUnlocks_EachCardAndMapIsNewAtOneRank()
+    {
+        using var run = Start();
+        string Cards(int rank) => string.Join(",", DBManager.chestPlayerRankTable.GetNewTankCardsOnPlayerRank(rank)
+            .Select(id => DBManager.weaponTable.GetRecordByItemId(id).weaponName));
+        string Maps(int rank) => string.Join(",", DBManager.gameArenaPlayerRankTable.GetExclusiveGameArenasForPlayerRank(rank)
+            .Select(a => DBManager.itemTable.GetRecordById<ItemRecord>(a.idItem).name));
+        Assert.Equal(new[] { "Pistol,Shotgun,SMG", "Assault Rifle,Sniper Rifle", "Burst Rifle", "", "", "", "", "" },
+            Enumerable.Range(1, 8).Select(Cards));
+        Assert.Equal(new[] { "Desert", "Docks", "Factory", "Village", "", "", "", "" }, Enumerable.Range(1, 8).Select(Maps));
+        // The arena table's first-commit twin of the card list agrees with the chest table's.
+        Assert.All(Enumerable.Range(1, 8), rank => Assert.Equal(DBManager.gameArenaPlayerRankTable.GetNewTankCardsOnPlayerRank(rank),
+            DBManager.chestPlayerRankTable.GetNewTankCardsOnPlayerRank(rank)));
+
+        // The rank list item of rank 2 names the slot it opens.
+        UserDBManager.user.Current.playerRank = new SafeInt(2);
+        Open(run, ViewName.RanksScreen);
+        run.Do("wait 1");
+        Assert.Contains("[1]/Unlocks/Features/Holder/Text \"Second Tank Slot\"", run.Show());
+        Assert.DoesNotContain("RankListItem(Clone)/Unlocks/Features", run.Show());
+    }
 }
