@@ -47,8 +47,8 @@ public class SkillRankTests
 
         run.Do("tap assault_damage");
         var info = run.Show();
-        Assert.Contains("Rank1 \"RANK 1 / 5\"\n    Amount \"+5%\"", info);
-        Assert.Contains("RankMax \"MAX RANK 5 / 5\"\n    Amount \"+25%\"", info);
+        Assert.Contains("Rank1 \"RANK 1 / 5\"\n    Amount \"+1\"", info);
+        Assert.Contains("RankMax \"MAX RANK 5 / 5\"\n    Amount \"+5\"", info);
         Assert.Contains("SkillPoints \"1\"\n    Coins \"100\"", info);
 
         run.Do("tap SkillInfoUpgradeScreen/Upgrade");
@@ -61,12 +61,17 @@ public class SkillRankTests
         run.Do("tap assault_damage");
         info = run.Show();
         Assert.Contains("Bar [fill 0.2]\n    Text \"1 / 5\"", info);
-        Assert.Contains("Next \"NEXT RANK\"\n    Amount \"+10%\"", info);
+        Assert.Contains("Next \"NEXT RANK\"\n    Amount \"+2\"", info);
         Assert.Contains("Coins \"150\"", info);
 
         var skill = Assert.Single(UserDBManager.userInventory.GetActiveSkills(UserDBManager.userInventory.GetActiveSkillTrees()));
         Assert.Equal((int)SkillType.IncDamage, skill.idSkill);
-        Assert.Equal(0.05f, skill.mulParam, 3);
+        Assert.Equal((1f, 0f), (skill.addParam, skill.mulParam));
+
+        // The weapon info shows the gain from the learned skill.
+        run.Do("tap SkillInfoUpgradeScreen/Close", "tap Hangar", "tap HangarScreen/Slots/Slot0");
+        Assert.Contains("Params/P0/Name \"Damage\"", run.Show());
+        Assert.Contains("Params/P0/Skill \"1\"", run.Show());
     }
 
     [Fact]
@@ -77,10 +82,10 @@ public class SkillRankTests
         Assert.Equal(new[] { 100, 150, 225, 338, 506 }, Enumerable.Range(0, 5).Select(damage.GetMoneyCost));
         Assert.Equal(new[] { 1, 1, 1, 1, 1 }, Enumerable.Range(0, 5).Select(damage.GetSkillPointCost));
 
-        var damageSkill = DBManager.skillTable.GetRecordsBySkillTree(damage.id).Single();
-        Assert.Equal(new[] { "+0%", "+5%", "+10%", "+15%", "+20%", "+25%" }, Enumerable.Range(0, 6).Select(damageSkill.GetStringValue));
+        var range = DBManager.skillTable.GetRecordsBySkillTree(Tree("scout_range").id).Single();
+        Assert.Equal(new[] { "+0%", "+10%", "+15%", "+20%", "+25%", "+30%" }, Enumerable.Range(0, 6).Select(range.GetStringValue));
         var clip = DBManager.skillTable.GetRecordsBySkillTree(Tree("blackops_clip").id).Single();
-        Assert.Equal("+10", clip.GetStringValue(5));
+        Assert.Equal(new[] { "+2", "+10" }, new[] { 1, 5 }.Select(clip.GetStringValue));
 
         var multiply = new SkillRecord(null) { startValue = 0.1f, stepValue = 1.5f, idSkillProgressType = 1, idSkillApplyType = 1 };
         Assert.Equal(0.225f, multiply.GetValue(3), 4);
