@@ -87,11 +87,28 @@ namespace UnityEngine.UI
     public class ScrollRect : MonoBehaviour
     {
         [SerializeField] internal float _horizontal, _vertical;
+        [SerializeField] internal RectTransform _content;
+        private bool _dragging;
+        private float _lastX;
 
         public float horizontalNormalizedPosition { get { return _horizontal; } set { _horizontal = value; } }
         public float verticalNormalizedPosition { get { return _vertical; } set { _vertical = value; } }
 
-        public void StopMovement() { }
+        public void StopMovement() { _dragging = false; }
+
+        // A finger pressed on the view drags the content with it, sideways: the part of the content
+        // wider than the view is the whole normalized range.
+        private void Update()
+        {
+            var view = transform as RectTransform;
+            if (Input.GetMouseButtonDown(0))
+                _dragging = view != null && RectTransformUtility.RectangleContainsScreenPoint(view, Input.mousePosition);
+            if (!Input.GetMouseButton(0)) _dragging = false;
+            var scrollable = _content == null || view == null ? 0f : _content.ScreenSize.x - view.ScreenSize.x;
+            if (_dragging && !Input.GetMouseButtonDown(0) && scrollable > 0f)
+                _horizontal = Mathf.Clamp01(_horizontal - (Input.mousePosition.x - _lastX) / scrollable);
+            _lastX = Input.mousePosition.x;
+        }
     }
 
     public class GridLayoutGroup : MonoBehaviour { }

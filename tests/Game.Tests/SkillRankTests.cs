@@ -172,6 +172,11 @@ public class SkillRankTests
         show = run.Show();
         Assert.Contains("RankListItem(Clone)[3]/Rating/Value \"200\"", show);
         Assert.DoesNotContain("[2]/Rating", show);
+
+        run.Do("drag RanksScreen/List/Left RanksScreen/List/Right", "wait 0.5");
+        show = run.Show();
+        Assert.Contains("RankListItem(Clone)[1]/Rating/Value \"30\"", show);
+        Assert.DoesNotContain("[3]/Rating", show);
     }
 
     [Fact]
