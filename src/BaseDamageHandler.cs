@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using UnityEngine.AI;
 using SeltaRia.Attributes;
 using SeltaRia.Core;
 

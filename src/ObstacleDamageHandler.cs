@@ -1,4 +1,3 @@
-using UnityEngine.AI;
 
 public class ObstacleDamageHandler : BaseDamageHandler
 {

@@ -47,7 +47,3 @@ namespace UnityEngine
         public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
     }
 }
-
-namespace UnityEngine.AI { internal static class NamespacePlaceholder { } }
-
-namespace UnityEngine.Profiling { internal static class NamespacePlaceholder { } }
