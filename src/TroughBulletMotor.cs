@@ -1,6 +1,7 @@
 using System.Collections;
 using System.Collections.Generic;
-using UnityEngine; using SeltaRia.Core;
+using UnityEngine;
+using SeltaRia.Core;
 
 public class TroughBulletMotor : BaseBulletMotor
 {
