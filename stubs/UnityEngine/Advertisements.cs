@@ -3,7 +3,7 @@ using System;
 
 namespace UnityEngine.Advertisements
 {
-    public enum ShowResult { Failed, Skipped, Finished }
+    public enum ShowResult { Failed, Finished }
 
     public class ShowOptions
     {
@@ -18,11 +18,7 @@ namespace UnityEngine.Advertisements
 
         public static void Initialize(string gameId, bool testMode) { isInitialized = true; }
 
-        public static bool IsReady() { return StandInAds.Ready; }
-
         public static bool IsReady(string placementId) { return StandInAds.Ready; }
-
-        public static void Show(string placementId) { Show(placementId, null); }
 
         public static void Show(string placementId, ShowOptions showOptions)
         {

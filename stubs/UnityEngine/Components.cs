@@ -93,16 +93,12 @@ namespace UnityEngine
             Console.WriteLine("Sound: " + _clip.name);
         }
 
-        public bool isPlaying { get { return isActiveAndEnabled && Engine.Now < _end - 1e-6; } }
     }
 
     public abstract class Renderer : Component
     {
         [SerializeField] internal Material _material;
-        [SerializeField] internal bool _enabled = true;
         private bool _instanced;
-
-        public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
         // Like Unity, reading .material gives this renderer its own copy.
         public Material material

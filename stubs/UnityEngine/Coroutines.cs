@@ -41,6 +41,5 @@ namespace UnityEngine
     {
         public bool isDone { get; internal set; }
 
-        public float progress { get { return isDone ? 1f : 0f; } }
     }
 }

@@ -115,9 +115,9 @@ namespace UnityEngine
             return null;
         }
 
-        private static void Mouse(Vector2 pos, bool held, bool down, bool up)
+        private static void Mouse(Vector2 pos, bool held, bool down)
         {
-            Input._mousePos = pos; Input._mouseHeld = held; Input._mouseDown = down; Input._mouseUp = up;
+            Input._mousePos = pos; Input._mouseHeld = held; Input._mouseDown = down;
         }
 
         public static void Tap(string path)
@@ -129,12 +129,12 @@ namespace UnityEngine
             GameObject pressed = null;
             Engine.Step(() =>
             {
-                Mouse(pos, true, true, false);
+                Mouse(pos, true, true);
                 if (hit) pressed = Execute<IPointerDownHandler>(go, h => h.OnPointerDown(ev));
             });
             Engine.Step(() =>
             {
-                Mouse(pos, false, false, true);
+                Mouse(pos, false, false);
                 if (!hit || go == null) return;
                 Execute<IPointerUpHandler>(pressed ?? go, h => h.OnPointerUp(ev));
                 var button = go.GetComponentInParent<Button>();
@@ -152,7 +152,7 @@ namespace UnityEngine
             GameObject pressed = null;
             Engine.Step(() =>
             {
-                Mouse(p0, true, true, false);
+                Mouse(p0, true, true);
                 if (hit) pressed = Execute<IPointerDownHandler>(from, h => h.OnPointerDown(ev));
             });
             Run(0.5f);
@@ -162,7 +162,7 @@ namespace UnityEngine
                 var pos = Vector2.Lerp(p0, p1, i / 10f);
                 Engine.Step(() =>
                 {
-                    Mouse(pos, true, false, false);
+                    Mouse(pos, true, false);
                     ev.position = pos; ev.delta = pos - prev;
                     if (hit && !exited && from != null && !Contains(from, pos))
                     {
@@ -174,7 +174,7 @@ namespace UnityEngine
             }
             Engine.Step(() =>
             {
-                Mouse(p1, false, false, true);
+                Mouse(p1, false, false);
                 ev.delta = Vector2.zero;
                 if (hit) Execute<IPointerUpHandler>(pressed ?? from, h => h.OnPointerUp(ev));
             });
@@ -191,8 +191,7 @@ namespace UnityEngine
         public static void Key(string keyName)
         {
             if (!Enum.TryParse<KeyCode>(keyName, true, out var key)) throw new ArgumentException("Key: unknown key '" + keyName + "'");
-            Engine.Step(() => { Input._keysDown.Add(key); Input._keysHeld.Add(key); });
-            Engine.Step(() => { Input._keysHeld.Remove(key); Input._keysUp.Add(key); });
+            Engine.Step(() => Input._keysDown.Add(key));
         }
 
         // ---------- dump ----------

@@ -14,8 +14,6 @@ namespace UnityEngine
         internal bool _inScene;
         internal bool _dontDestroy;
 
-        public GameObject() : this("New Game Object") { }
-
         public GameObject(string name) : this(name, false) { }
 
         public GameObject(string name, params Type[] components) : this(name, false)

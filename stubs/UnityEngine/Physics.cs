@@ -11,8 +11,6 @@ namespace UnityEngine
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
-        public bool isTrigger { get { return _isTrigger; } set { _isTrigger = value; } }
-
         internal abstract bool Intersect(Ray ray, out RaycastHit hit);
     }
 
@@ -62,10 +60,6 @@ namespace UnityEngine
         [SerializeField] internal Vector3 _center;
         [SerializeField] internal float _radius = 0.5f;
 
-        public Vector3 center { get { return _center; } set { _center = value; } }
-
-        public float radius { get { return _radius; } set { _radius = value; } }
-
         internal override bool Intersect(Ray ray, out RaycastHit hit)
         {
             hit = default(RaycastHit);
@@ -101,18 +95,12 @@ namespace UnityEngine
             return hits;
         }
 
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo) { return Raycast(ray, out hitInfo, float.PositiveInfinity, DefaultRaycastLayers); }
-
-        public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance) { return Raycast(ray, out hitInfo, maxDistance, DefaultRaycastLayers); }
-
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
         {
             var hits = Hits(ray, maxDistance, layerMask);
             hitInfo = hits.Count > 0 ? hits[0] : default(RaycastHit);
             return hits.Count > 0;
         }
-
-        public static RaycastHit[] RaycastAll(Ray ray) { return RaycastAll(ray, float.PositiveInfinity, DefaultRaycastLayers); }
 
         public static RaycastHit[] RaycastAll(Ray ray, float maxDistance, int layerMask) { return Hits(ray, maxDistance, layerMask).ToArray(); }
     }

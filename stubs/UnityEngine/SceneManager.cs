@@ -17,11 +17,7 @@ namespace UnityEngine.SceneManagement
 
         public static void LoadScene(int sceneBuildIndex) { Engine.LoadScene(sceneBuildIndex, false); }
 
-        public static void LoadScene(string sceneName) { Engine.LoadScene(IndexOf(sceneName), false); }
-
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Engine.LoadScene(sceneBuildIndex, true); }
-
-        public static AsyncOperation LoadSceneAsync(string sceneName) { return Engine.LoadScene(IndexOf(sceneName), true); }
 
         private static int IndexOf(string name)
         {

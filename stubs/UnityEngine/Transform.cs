@@ -36,8 +36,6 @@ namespace UnityEngine
         public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 
         public Vector3 forward { get { return rotation * Vector3.forward; } set { rotation = Quaternion.LookRotation(value); } }
-        public Vector3 up { get { return rotation * Vector3.up; } }
-        public Vector3 right { get { return rotation * Vector3.right; } }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -55,8 +53,6 @@ namespace UnityEngine
         private static float Div(float a, float b) { return b == 0f ? 0f : a / b; }
 
         public void LookAt(Vector3 worldPosition) { var d = worldPosition - position; if (d.sqrMagnitude > 0f) rotation = Quaternion.LookRotation(d); }
-
-        public void LookAt(Transform target) { LookAt(target.position); }
 
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
 
@@ -86,8 +82,6 @@ namespace UnityEngine
         public bool IsChildOf(Transform parent) { for (var t = this; t != null; t = t._parent) if (t == parent) return true; return false; }
 
         internal List<Transform> Siblings { get { return _parent != null ? _parent._children : Engine.RootTransforms(_gameObject); } }
-
-        public int GetSiblingIndex() { return Siblings.IndexOf(this); }
 
         public void SetSiblingIndex(int index)
         {
@@ -124,6 +118,5 @@ namespace UnityEngine
             return Mathf.Abs(screenPoint.x - c.x) <= s.x / 2f && Mathf.Abs(screenPoint.y - c.y) <= s.y / 2f;
         }
 
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam) { return RectangleContainsScreenPoint(rect, screenPoint); }
     }
 }

@@ -4,7 +4,7 @@ using UnityEngine.Events;
 
 namespace UnityEngine
 {
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft, MiddleCenter = 4 }
 
     public sealed class CanvasGroup : Behaviour
     {
@@ -37,7 +37,6 @@ namespace UnityEngine.UI
 
         public virtual Color color { get { return _color; } set { _color = value; } }
         public virtual Material material { get { return _material ?? defaultGraphicMaterial; } set { _material = value; } }
-        public bool raycastTarget { get { return _raycastTarget; } set { _raycastTarget = value; } }
     }
 
     public class Image : Graphic
@@ -92,7 +91,6 @@ namespace UnityEngine.UI
         private float _lastX;
 
         public float horizontalNormalizedPosition { get { return _horizontal; } set { _horizontal = value; } }
-        public float verticalNormalizedPosition { get { return _vertical; } set { _vertical = value; } }
 
         public void StopMovement() { _dragging = false; }
 

@@ -25,9 +25,6 @@ namespace DG.Tweening.Core
             }
         }
 
-        /// <summary>Number of tweens still running.</summary>
-        public static int ActiveTweens => _instance == null ? 0 : _instance._tweens.Count;
-
         internal static void Add(Tween t) => Instance._tweens.Add(t);
 
         private void Update()

@@ -96,7 +96,7 @@ namespace DG.Tweening.Core
 
 namespace DG.Tweening.Plugins.Options
 {
-    public struct FloatOptions { public bool snapping; }
+    public struct FloatOptions { }
     public struct NoOptions { }
     public struct ColorOptions { public bool alphaOnly; }
     public struct VectorOptions { public bool snapping; }

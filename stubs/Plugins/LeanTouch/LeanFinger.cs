@@ -22,7 +22,6 @@ namespace Lean.Touch
         public bool Down => Set && !LastSet;
         public bool Up => !Set && LastSet;
         public Vector2 ScreenDelta => ScreenPosition - LastScreenPosition;
-        public Vector2 ScaledDelta => ScreenDelta * LeanTouch.ScalingFactor;
         public Vector2 SwipeScreenDelta => ScreenPosition - StartScreenPosition;
     }
 }

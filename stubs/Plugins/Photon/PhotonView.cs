@@ -31,10 +31,6 @@ public class PhotonView : Photon.MonoBehaviour
     /// <summary>0 = a scene view (owned by the master client), else the owner's player id.</summary>
     public int ownerId;
     public int instantiationId;
-    public int prefix = -1;
-    public ViewSynchronization synchronization;
-    public OwnershipOption ownershipTransfer;
-    public List<Component> ObservedComponents;
     [SerializeField] private int viewIdField;
 
     private object[] _instantiationData;
@@ -99,9 +95,6 @@ public class PhotonView : Photon.MonoBehaviour
         if (_views.TryGetValue(viewID, out var view) && view != null) return view;
         return null;
     }
-
-    public static PhotonView Get(Component component) => component.GetComponent<PhotonView>();
-    public static PhotonView Get(GameObject gameObj) => gameObj.GetComponent<PhotonView>();
 
     /// <summary>Gives a prefab template the ids its copy will carry into Awake (not registered: the template is not in the scene).</summary>
     internal void SetTemplateIds(int id, int owner, int instId)

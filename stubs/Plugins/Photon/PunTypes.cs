@@ -7,7 +7,6 @@ public enum PhotonTargets
     Others = 1,
     MasterClient = 2,
     AllBuffered = 3,
-    OthersBuffered = 4,
     AllViaServer = 5,
     AllBufferedViaServer = 6,
 }
@@ -30,39 +29,24 @@ public struct PhotonMessageInfo
     }
 
     public PhotonPlayer sender => _sender;
-    public double timestamp => _timestamp;
 }
 
 /// <summary>Only the type of IPunObservable.OnPhotonSerializeView's argument; offline nothing is serialized.</summary>
 public class PhotonStream
 {
     public bool isWriting { get; }
-    public bool isReading => !isWriting;
-    public PhotonStream(bool write) { isWriting = write; }
 }
 
 public enum DisconnectCause
 {
-    DisconnectByServerUserLimit = 1042,
     ExceptionOnConnect = 1023,
     DisconnectByServerTimeout = 1041,
-    DisconnectByServerLogic = 1043,
     Exception = 1026,
-    InvalidAuthentication = 32767,
-    MaxCcuReached = 32757,
-    InvalidRegion = 32756,
-    SecurityExceptionOnConnect = 1022,
-    DisconnectByClientTimeout = 1040,
-    InternalReceiveException = 1039,
-    AuthenticationTicketExpired = 32753,
 }
 
 public enum ClientState
 {
-    Uninitialized, PeerCreated, Queued, Authenticated, JoinedLobby, DisconnectingFromMasterserver,
-    ConnectingToGameserver, ConnectedToGameserver, Joining, Joined, Leaving, DisconnectingFromGameserver,
-    ConnectingToMasterserver, QueuedComingFromGameserver, Disconnecting, Disconnected, ConnectedToMaster,
-    ConnectingToNameServer, ConnectedToNameServer, DisconnectingFromNameServer, Authenticating,
+    PeerCreated, Joined, Disconnected, ConnectedToMaster,
 }
 
 /// <summary>Stand-in for the shooter kit's player-name helper.</summary>

@@ -34,18 +34,6 @@ public class Room : RoomInfo
         if (options.CustomRoomPropertiesForLobby != null) PropertiesListedInLobby = options.CustomRoomPropertiesForLobby;
     }
 
-    /// <summary>Merges the properties (a null value removes its key) and calls OnPhotonCustomRoomPropertiesChanged(Hashtable).</summary>
-    public void SetCustomProperties(Hashtable propertiesToSet, Hashtable expectedValues = null, bool webForward = false)
-    {
-        if (propertiesToSet == null) return;
-        foreach (var kv in propertiesToSet)
-        {
-            if (kv.Value == null) CustomProperties.Remove(kv.Key);
-            else CustomProperties[kv.Key] = kv.Value;
-        }
-        PhotonNetwork.SendMonoMessage("OnPhotonCustomRoomPropertiesChanged", propertiesToSet);
-    }
-
     public override string ToString() => string.Format("Room: '{0}' {1},{2} {3}/{4} players.", Name,
         IsVisible ? "visible" : "hidden", IsOpen ? "open" : "closed", PlayerCount, MaxPlayers);
 }
@@ -57,8 +45,6 @@ public class RoomOptions
     public bool IsVisible = true;
     public Hashtable CustomRoomProperties;
     public string[] CustomRoomPropertiesForLobby = new string[0];
-    public int PlayerTtl;
-    public int EmptyRoomTtl;
 }
 
 public class TypedLobby
@@ -68,5 +54,4 @@ public class TypedLobby
     public static readonly TypedLobby Default = new TypedLobby();
 
     public TypedLobby() { Name = ""; Type = LobbyType.Default; }
-    public TypedLobby(string name, LobbyType type) { Name = name; Type = type; }
 }
