@@ -28,13 +28,8 @@ namespace UnityEngine
 
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(false); }
 
-        public void SendMessage(string methodName) { _gameObject.SendMessage(methodName); }
-
-        public void SendMessage(string methodName, object value) { _gameObject.SendMessage(methodName, value); }
-
         public void SendMessage(string methodName, SendMessageOptions options) { _gameObject.SendMessage(methodName, options); }
 
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { _gameObject.SendMessage(methodName, value, options); }
     }
 
     public class Behaviour : Component

@@ -7,7 +7,6 @@ namespace UnityEngine
     public abstract class Collider : Component
     {
         [SerializeField] internal bool _enabled = true;
-        [SerializeField] internal bool _isTrigger;
 
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
@@ -80,8 +79,6 @@ namespace UnityEngine
 
     public static class Physics
     {
-        public const int DefaultRaycastLayers = -5;
-
         private static List<RaycastHit> Hits(Ray ray, float maxDistance, int layerMask)
         {
             var hits = new List<RaycastHit>();

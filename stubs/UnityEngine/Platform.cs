@@ -68,7 +68,6 @@ namespace UnityEngine
         private sealed class Store
         {
             public Dictionary<string, int> Ints { get; set; } = new Dictionary<string, int>();
-            public Dictionary<string, float> Floats { get; set; } = new Dictionary<string, float>();
             public Dictionary<string, string> Strings { get; set; } = new Dictionary<string, string>();
         }
 
@@ -89,13 +88,12 @@ namespace UnityEngine
 
         internal static void Reload() { _store = null; }
 
-        private static void Remove(string key) { Data.Ints.Remove(key); Data.Floats.Remove(key); Data.Strings.Remove(key); }
+        private static void Remove(string key) { Data.Ints.Remove(key); Data.Strings.Remove(key); }
 
         public static void SetInt(string key, int value) { Remove(key); Data.Ints[key] = value; Save(); }
         public static void SetString(string key, string value) { Remove(key); Data.Strings[key] = value ?? ""; Save(); }
         public static int GetInt(string key) { return GetInt(key, 0); }
         public static int GetInt(string key, int defaultValue) { return Data.Ints.TryGetValue(key, out var v) ? v : defaultValue; }
-        public static float GetFloat(string key, float defaultValue) { return Data.Floats.TryGetValue(key, out var v) ? v : defaultValue; }
         public static string GetString(string key) { return GetString(key, ""); }
         public static string GetString(string key, string defaultValue) { return Data.Strings.TryGetValue(key, out var v) ? v : defaultValue; }
 

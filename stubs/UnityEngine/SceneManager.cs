@@ -18,11 +18,5 @@ namespace UnityEngine.SceneManagement
         public static void LoadScene(int sceneBuildIndex) { Engine.LoadScene(sceneBuildIndex, false); }
 
         public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Engine.LoadScene(sceneBuildIndex, true); }
-
-        private static int IndexOf(string name)
-        {
-            foreach (var kv in Engine.Scenes) if (kv.Value.Name == name) return kv.Key;
-            return -1;
-        }
     }
 }

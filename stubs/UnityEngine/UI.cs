@@ -31,7 +31,6 @@ namespace UnityEngine.UI
         private static Material _defaultMaterial;
         [SerializeField] internal Color _color = Color.white;
         [SerializeField] internal Material _material;
-        [SerializeField] internal bool _raycastTarget = true;
 
         public static Material defaultGraphicMaterial { get { return _defaultMaterial ?? (_defaultMaterial = new Material { name = "Default UI Material" }); } }
 
@@ -85,7 +84,7 @@ namespace UnityEngine.UI
 
     public class ScrollRect : MonoBehaviour
     {
-        [SerializeField] internal float _horizontal, _vertical;
+        [SerializeField] internal float _horizontal;
         [SerializeField] internal RectTransform _content;
         private bool _dragging;
         private float _lastX;

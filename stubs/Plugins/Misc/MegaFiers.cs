@@ -4,7 +4,6 @@ using UnityEngine;
 /// <summary>A bounding box (a value: copying a MegaModContext copies it).</summary>
 public struct MegaBox3
 {
-    public Vector3 max;
 }
 
 /// <summary>A modifier stack; nothing deforms meshes here.</summary>

@@ -13,8 +13,6 @@ namespace ExitGames.Client.Photon
             set { base[key] = value; }
         }
 
-        public object Clone() => new Hashtable().Merge(this);
-
         /// <summary>Copies every entry of other over this one.</summary>
         internal Hashtable Merge(IDictionary<object, object> other)
         {

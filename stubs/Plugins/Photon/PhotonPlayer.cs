@@ -33,11 +33,5 @@ public class PhotonPlayer
         PhotonNetwork.SendMonoMessage("OnPhotonPlayerPropertiesChanged", this, propertiesToSet);
     }
 
-    public static PhotonPlayer Find(int id)
-    {
-        var p = PhotonNetwork.player;
-        return p.ID == id ? p : null;
-    }
-
     public override string ToString() => string.Format("#{0:00} '{1}'{2}", ID, NickName, IsMasterClient ? " (master)" : "");
 }

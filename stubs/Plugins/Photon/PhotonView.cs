@@ -60,7 +60,6 @@ public class PhotonView : Photon.MonoBehaviour
     }
 
     public bool isSceneView => ownerId == 0;
-    public PhotonPlayer owner => PhotonPlayer.Find(ownerId);
     public bool isMine => ownerId == PhotonNetwork.player.ID || (ownerId == 0 && PhotonNetwork.isMasterClient);
 
     protected virtual void Awake()

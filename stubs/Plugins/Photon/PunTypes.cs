@@ -32,16 +32,12 @@ public struct PhotonMessageInfo
 }
 
 /// <summary>Only the type of IPunObservable.OnPhotonSerializeView's argument; offline nothing is serialized.</summary>
-public class PhotonStream
-{
-    public bool isWriting { get; }
-}
+public class PhotonStream { }
 
 public enum DisconnectCause
 {
     ExceptionOnConnect = 1023,
     DisconnectByServerTimeout = 1041,
-    Exception = 1026,
 }
 
 public enum ClientState

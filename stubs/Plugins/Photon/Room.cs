@@ -47,11 +47,4 @@ public class RoomOptions
     public string[] CustomRoomPropertiesForLobby = new string[0];
 }
 
-public class TypedLobby
-{
-    public string Name;
-    public LobbyType Type;
-    public static readonly TypedLobby Default = new TypedLobby();
-
-    public TypedLobby() { Name = ""; Type = LobbyType.Default; }
-}
+public class TypedLobby { }

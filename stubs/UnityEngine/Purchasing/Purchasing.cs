@@ -51,8 +51,6 @@ namespace UnityEngine.Purchasing
 
         public static ConfigurationBuilder Instance(IPurchasingModule first, params IPurchasingModule[] rest) { return new ConfigurationBuilder(); }
 
-        public HashSet<ProductDefinition> products { get { return new HashSet<ProductDefinition>(_products); } }
-
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
             if (_products.Find(p => p.id == id) == null) _products.Add(new ProductDefinition(id, type));
@@ -63,7 +61,6 @@ namespace UnityEngine.Purchasing
     public class PayoutDefinition
     {
         public double quantity { get; internal set; }
-        public string data { get; internal set; } = "";
     }
 
     public class ProductDefinition
