@@ -80,7 +80,6 @@ namespace UnityEngine
     {
         [SerializeField] internal AudioClip _clip;
         [SerializeField] internal bool _playOnAwake = true;
-        private double _end = -1;
 
         public AudioClip clip { get { return _clip; } set { _clip = value; } }
 
@@ -89,7 +88,6 @@ namespace UnityEngine
         public void Play()
         {
             if (_clip == null) return;
-            _end = Engine.Now + _clip.length;
             Console.WriteLine("Sound: " + _clip.name);
         }
 

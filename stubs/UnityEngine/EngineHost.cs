@@ -124,7 +124,7 @@ namespace UnityEngine
         {
             var go = Need(path, "Tap");
             var pos = Centre(go);
-            var ev = new PointerEventData { position = pos, pressPosition = pos };
+            var ev = new PointerEventData();
             bool hit = ReceivesPointer(go);
             GameObject pressed = null;
             Engine.Step(() =>
@@ -147,7 +147,7 @@ namespace UnityEngine
             var from = Need(fromPath, "Drag");
             var to = Need(toPath, "Drag");
             Vector2 p0 = Centre(from), p1 = Centre(to);
-            var ev = new PointerEventData { position = p0, pressPosition = p0 };
+            var ev = new PointerEventData();
             bool hit = ReceivesPointer(from), exited = false;
             GameObject pressed = null;
             Engine.Step(() =>
@@ -156,26 +156,22 @@ namespace UnityEngine
                 if (hit) pressed = Execute<IPointerDownHandler>(from, h => h.OnPointerDown(ev));
             });
             Run(0.5f);
-            var prev = p0;
             for (int i = 1; i <= 10; i++)
             {
                 var pos = Vector2.Lerp(p0, p1, i / 10f);
                 Engine.Step(() =>
                 {
                     Mouse(pos, true, false);
-                    ev.position = pos; ev.delta = pos - prev;
                     if (hit && !exited && from != null && !Contains(from, pos))
                     {
                         exited = true;
                         Execute<IPointerExitHandler>(from, h => h.OnPointerExit(ev));
                     }
                 });
-                prev = pos;
             }
             Engine.Step(() =>
             {
                 Mouse(p1, false, false);
-                ev.delta = Vector2.zero;
                 if (hit) Execute<IPointerUpHandler>(pressed ?? from, h => h.OnPointerUp(ev));
             });
         }

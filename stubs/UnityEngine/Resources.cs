@@ -171,7 +171,7 @@ namespace UnityEngine
                     var created = new List<(Component, JsonElement)>();
                     var go = BuildGo(doc.RootElement, null, created, Path.GetFileNameWithoutExtension(file), file);
                     Cache[ck] = go;
-                    var ctx = new ViewContext { Root = go, File = file };
+                    var ctx = new ViewContext { Root = go };
                     var given = new List<HashSet<string>>();
                     foreach (var (c, entry) in created)
                     {

@@ -4,15 +4,13 @@ namespace UnityEngine.SceneManagement
     public struct Scene
     {
         public int buildIndex { get; internal set; }
-        public string name { get; internal set; }
     }
 
     public static class SceneManager
     {
         public static Scene GetActiveScene()
         {
-            var i = Engine.CurrentScene;
-            return new Scene { buildIndex = i, name = Engine.Scenes.TryGetValue(i, out var s) ? s.Name : "" };
+            return new Scene { buildIndex = Engine.CurrentScene };
         }
 
         public static void LoadScene(int sceneBuildIndex) { Engine.LoadScene(sceneBuildIndex, false); }

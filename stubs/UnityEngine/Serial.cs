@@ -13,7 +13,6 @@ namespace UnityEngine
     internal sealed class ViewContext
     {
         public GameObject Root;
-        public string File;
     }
 
     internal static class Serial

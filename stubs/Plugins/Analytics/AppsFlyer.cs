@@ -4,10 +4,9 @@ using UnityEngine;
 
 public static class AppsFlyer
 {
-    private static string _devKey;
     private static string _appId;
 
-    public static void setAppsFlyerKey(string key) => _devKey = key;
+    public static void setAppsFlyerKey(string key) { }
     public static void setAppID(string appleAppId) => _appId = appleAppId;
 
     public static void init(string key, string callbackObject) => Debug.Log("AppsFlyer: init " + key + " " + _appId);

@@ -26,7 +26,6 @@ namespace DG.Tweening
             end.a = endValue;
             var tw = new TweenerCore<Color, Color, ColorOptions>(getter, setter, end, duration, c => c,
                 (s, e, t) => { var c = getter(); c.a = LerpFloat(s.a, e.a, t); return c; }, target);
-            tw.plugOptions.alphaOnly = true;
             return tw;
         }
     }
@@ -65,7 +64,6 @@ namespace DG.Tweening
                     if (snapping) p.x = Mathf.Round(p.x);
                     return p;
                 }, target);
-            tw.plugOptions.snapping = snapping;
             return tw;
         }
     }

@@ -69,7 +69,6 @@ namespace DG.Tweening.Core
     {
         public T2 startValue;
         public T2 endValue;
-        public TPlugOptions plugOptions;
         public DOGetter<T1> getter;
         public DOSetter<T1> setter;
         private readonly Func<T1, T2> _read;
@@ -98,6 +97,6 @@ namespace DG.Tweening.Plugins.Options
 {
     public struct FloatOptions { }
     public struct NoOptions { }
-    public struct ColorOptions { public bool alphaOnly; }
-    public struct VectorOptions { public bool snapping; }
+    public struct ColorOptions { }
+    public struct VectorOptions { }
 }

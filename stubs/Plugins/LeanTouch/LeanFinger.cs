@@ -11,9 +11,6 @@ namespace Lean.Touch
         /// <summary>Held down this frame.</summary>
         public bool Set;
         public bool LastSet;
-        /// <summary>Released with little movement within LeanTouch.TapThreshold seconds.</summary>
-        public bool Tap;
-        public int TapCount;
         public bool StartedOverGui;
         public Vector2 StartScreenPosition;
         public Vector2 LastScreenPosition;

@@ -13,8 +13,6 @@ namespace Lean.Touch
     /// </summary>
     public class LeanTouch : MonoBehaviour
     {
-        public static float TapThreshold = 0.2f;
-        public static float SwipeThreshold = 50f;
         /// <summary>Pixels per scaled unit; the stand-in screen has no dpi, so 1.</summary>
         public static float ScalingFactor => 1f;
 
@@ -82,7 +80,6 @@ namespace Lean.Touch
                 f.LastSet = f.Set;
                 f.LastScreenPosition = f.ScreenPosition;
                 f.Set = false;
-                f.Tap = false;
             }
 
             // Poll the mouse as finger 0.
@@ -99,20 +96,12 @@ namespace Lean.Touch
                 finger.ScreenPosition = pos;
             }
 
-            // Update: age, taps, events.
+            // Update: age, events.
             foreach (var f in _fingers.ToArray())
             {
                 if (f.Set) f.Age += Time.deltaTime;
                 if (f.Down) _onFingerDown?.Invoke(f);
-                if (f.Up)
-                {
-                    if (f.Age <= TapThreshold && f.SwipeScreenDelta.magnitude * ScalingFactor < SwipeThreshold)
-                    {
-                        f.Tap = true;
-                        f.TapCount = 1;
-                    }
-                    _onFingerUp?.Invoke(f);
-                }
+                if (f.Up) _onFingerUp?.Invoke(f);
             }
         }
     }

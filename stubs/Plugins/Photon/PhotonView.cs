@@ -134,7 +134,7 @@ public class PhotonView : Photon.MonoBehaviour
     private void ExecuteRpc(string methodName, object[] args)
     {
         args = args ?? new object[0];
-        var info = new PhotonMessageInfo(PhotonNetwork.player, PhotonNetwork.time, this);
+        var info = new PhotonMessageInfo(PhotonNetwork.player, this);
         bool found = false;
         foreach (var mono in GetComponents<UnityEngine.MonoBehaviour>())
         {

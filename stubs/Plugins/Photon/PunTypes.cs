@@ -18,13 +18,11 @@ public class PunRPC : Attribute { }
 public struct PhotonMessageInfo
 {
     private readonly PhotonPlayer _sender;
-    private readonly double _timestamp;
     public readonly PhotonView photonView;
 
-    public PhotonMessageInfo(PhotonPlayer player, double timestamp, PhotonView view)
+    public PhotonMessageInfo(PhotonPlayer player, PhotonView view)
     {
         _sender = player;
-        _timestamp = timestamp;
         photonView = view;
     }
 

@@ -19,8 +19,6 @@ public class RoomInfo
 
 public class Room : RoomInfo
 {
-    public string[] PropertiesListedInLobby { get; set; } = new string[0];
-
     /// <summary>Offline the room holds only the local player.</summary>
     public override int PlayerCount => 1;
 
@@ -31,7 +29,6 @@ public class Room : RoomInfo
         MaxPlayers = options.MaxPlayers;
         IsOpen = options.IsOpen;
         IsVisible = options.IsVisible;
-        if (options.CustomRoomPropertiesForLobby != null) PropertiesListedInLobby = options.CustomRoomPropertiesForLobby;
     }
 
     public override string ToString() => string.Format("Room: '{0}' {1},{2} {3}/{4} players.", Name,

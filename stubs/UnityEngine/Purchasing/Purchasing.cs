@@ -53,7 +53,7 @@ namespace UnityEngine.Purchasing
 
         public ConfigurationBuilder AddProduct(string id, ProductType type)
         {
-            if (_products.Find(p => p.id == id) == null) _products.Add(new ProductDefinition(id, type));
+            if (_products.Find(p => p.id == id) == null) _products.Add(new ProductDefinition(id));
             return this;
         }
     }
@@ -65,20 +65,15 @@ namespace UnityEngine.Purchasing
 
     public class ProductDefinition
     {
-        public ProductDefinition(string id, ProductType type) { this.id = id; storeSpecificId = id; this.type = type; }
+        public ProductDefinition(string id) { this.id = id; }
 
         public string id { get; private set; }
-        public string storeSpecificId { get; private set; }
-        public ProductType type { get; private set; }
         public PayoutDefinition payout { get; internal set; }
     }
 
     public class ProductMetadata
     {
         public string localizedPriceString { get; internal set; } = "";
-        public string localizedTitle { get; internal set; } = "";
-        public string localizedDescription { get; internal set; } = "";
-        public string isoCurrencyCode { get; internal set; } = "";
         public decimal localizedPrice { get; internal set; }
     }
 
@@ -93,7 +88,6 @@ namespace UnityEngine.Purchasing
         public ProductMetadata metadata { get; private set; }
         public bool availableToPurchase { get; private set; }
         public string transactionID { get; internal set; }
-        public string receipt { get; internal set; }
     }
 
     public class ProductCollection
@@ -125,9 +119,6 @@ namespace UnityEngine.Purchasing
                 if (known)
                 {
                     meta.localizedPriceString = Str(e, "localizedPriceString");
-                    meta.isoCurrencyCode = Str(e, "isoCurrencyCode");
-                    meta.localizedTitle = Str(e, "localizedTitle");
-                    meta.localizedDescription = Str(e, "localizedDescription");
                     meta.localizedPrice = e.TryGetProperty("localizedPrice", out var p) ? p.GetDecimal() : 0m;
                 }
                 def.payout = new PayoutDefinition { quantity = (double)meta.localizedPrice };
@@ -176,7 +167,6 @@ namespace UnityEngine.Purchasing
                 if (!PayNextPurchase) { _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
                 PayNextPurchase = false;
                 product.transactionID = Guid.NewGuid().ToString("N");
-                product.receipt = "{\"Store\":\"StandInStore\",\"TransactionID\":\"" + product.transactionID + "\"}";
                 _listener.ProcessPurchase(new PurchaseEventArgs(product));
             });
         }
