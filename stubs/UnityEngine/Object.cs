@@ -79,10 +79,7 @@ namespace UnityEngine
 
     public sealed class Sprite : Object { }
 
-    public sealed class AudioClip : Object
-    {
-        public float length { get { return 1f; } }
-    }
+    public sealed class AudioClip : Object { }
 
     public class Material : Object
     {

@@ -46,9 +46,7 @@ namespace Lean.Touch
         /// </summary>
         public static List<LeanFinger> GetFingers(bool ignoreIfStartedOverGui = false, int requiredFingerCount = 0)
         {
-            var result = new List<LeanFinger>();
-            foreach (var finger in Fingers)
-                if (!ignoreIfStartedOverGui || !finger.StartedOverGui) result.Add(finger);
+            var result = new List<LeanFinger>(Fingers);
             if (requiredFingerCount > 0 && result.Count != requiredFingerCount) return null;
             return result;
         }
@@ -89,17 +87,16 @@ namespace Lean.Touch
                 var finger = _fingers.Find(f => f.Index == 0);
                 if (finger == null)
                 {
-                    finger = new LeanFinger { Index = 0, StartScreenPosition = pos, LastScreenPosition = pos };
+                    finger = new LeanFinger { Index = 0, LastScreenPosition = pos };
                     _fingers.Add(finger);
                 }
                 finger.Set = true;
                 finger.ScreenPosition = pos;
             }
 
-            // Update: age, events.
+            // Update: events.
             foreach (var f in _fingers.ToArray())
             {
-                if (f.Set) f.Age += Time.deltaTime;
                 if (f.Down) _onFingerDown?.Invoke(f);
                 if (f.Up) _onFingerUp?.Invoke(f);
             }

@@ -41,7 +41,6 @@ public class RoomOptions
     public bool IsOpen = true;
     public bool IsVisible = true;
     public Hashtable CustomRoomProperties;
-    public string[] CustomRoomPropertiesForLobby = new string[0];
 }
 
 public class TypedLobby { }

@@ -87,7 +87,6 @@ namespace UnityEngine.Purchasing
         public ProductDefinition definition { get; private set; }
         public ProductMetadata metadata { get; private set; }
         public bool availableToPurchase { get; private set; }
-        public string transactionID { get; internal set; }
     }
 
     public class ProductCollection
@@ -166,7 +165,6 @@ namespace UnityEngine.Purchasing
                 if (product == null || !product.availableToPurchase) { _listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable); return; }
                 if (!PayNextPurchase) { _listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
                 PayNextPurchase = false;
-                product.transactionID = Guid.NewGuid().ToString("N");
                 _listener.ProcessPurchase(new PurchaseEventArgs(product));
             });
         }
