@@ -1,5 +1,4 @@
 // Stand-in for Unity's Component, Behaviour and MonoBehaviour (messages are sent by Engine.cs).
-using System;
 using System.Collections;
 
 namespace UnityEngine

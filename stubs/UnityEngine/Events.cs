@@ -1,7 +1,6 @@
 // Stand-in for Unity's UnityEngine.Events: UnityAction, UnityEvent (runtime listeners and the persistent calls a view stores).
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 
 namespace UnityEngine.Events
 {

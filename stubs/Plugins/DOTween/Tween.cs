@@ -1,6 +1,5 @@
 // Stand-in for DOTween's Tween/Tweener/TweenerCore: a value animated from its start to an end value over game time.
 using System;
-using DG.Tweening.Core;
 
 namespace DG.Tweening
 {

@@ -1,7 +1,6 @@
 // Stand-in for Unity IAP (UnityEngine.Purchasing): products priced from catalog.json; purchases fail unless a test sets StandInStore.PayNextPurchase.
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Text.Json;
 
 namespace UnityEngine.Purchasing
