@@ -28,7 +28,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>() { return _gameObject.GetComponentInParent<T>(false); }
 
         public void SendMessage(string methodName, SendMessageOptions options) { _gameObject.SendMessage(methodName, options); }
-
     }
 
     public class Behaviour : Component
@@ -48,6 +47,5 @@ namespace UnityEngine
         public void StopCoroutine(IEnumerator routine) { Engine.StopCoroutines(this, c => c._root == routine); }
 
         public void StopAllCoroutines() { Engine.StopCoroutines(this, c => true); }
-
     }
 }

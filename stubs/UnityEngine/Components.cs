@@ -90,7 +90,6 @@ namespace UnityEngine
             if (_clip == null) return;
             Console.WriteLine("Sound: " + _clip.name);
         }
-
     }
 
     public abstract class Renderer : Component

@@ -59,12 +59,10 @@ namespace UnityEngine
             foreach (var o in Engine.FindObjects(typeof(T))) list.Add((T)o);
             return list.ToArray();
         }
-
     }
 
     public class ScriptableObject : Object
     {
-
         public static ScriptableObject CreateInstance(Type type)
         {
             var so = (ScriptableObject)Activator.CreateInstance(type, true);

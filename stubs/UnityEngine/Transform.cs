@@ -117,6 +117,5 @@ namespace UnityEngine
             var c = rect.position; var s = rect.ScreenSize;
             return Mathf.Abs(screenPoint.x - c.x) <= s.x / 2f && Mathf.Abs(screenPoint.y - c.y) <= s.y / 2f;
         }
-
     }
 }
