@@ -240,6 +240,8 @@ namespace UnityEngine
                         if (i.fillAmount < 1f) sb.Append(" [fill ").Append(i.fillAmount.ToString("0.##", System.Globalization.CultureInfo.InvariantCulture)).Append(']');
                         break;
                     case Button btn: ui = true; sb.Append(btn.IsInteractable() ? " [button]" : " [button disabled]"); break;
+                    case Camera _: ui = true; sb.Append(" [camera]"); break;
+                    case MeshRenderer r when r.enabled && r._material?.mainTexture != null: ui = true; sb.Append(" <").Append(r._material.mainTexture.name).Append('>'); break;
                 }
             }
             return ui ? sb.ToString() : null;
