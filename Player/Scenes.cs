@@ -47,8 +47,12 @@ public static class Scenes
 
         Set(menu, "_lobbyCamera", lobbyCamera);
         Set(menu, "_hangarCamera", hangarCamera);
-        Set(menu, "_upgradeInfoCamera", Part<Camera>("UpgradeInfoCamera", new Vector3(0f, 0f, 40f)));
-        Set(menu, "_openCaseCamera", Part<Camera>("OpenCaseCamera", new Vector3(0f, 0f, 60f)));
+        var upgradeInfoCamera = Part<Camera>("UpgradeInfoCamera", new Vector3(0f, 0f, 40f));
+        var openCaseCamera = Part<Camera>("OpenCaseCamera", new Vector3(0f, 0f, 60f));
+        Set(menu, "_upgradeInfoCamera", upgradeInfoCamera);
+        Set(menu, "_openCaseCamera", openCaseCamera);
+        // As saved in the scene: only the lobby camera renders until the menu switches.
+        hangarCamera.enabled = upgradeInfoCamera.enabled = openCaseCamera.enabled = false;
         Set(menu, "_caseOpeningAnimation", Object.Instantiate(
             Resources.Load<GameObject>("Scenes/CaseOpeningAnimation"), root.transform).GetComponent<CaseOpeningAnimation>());
         Set(menu, "_lobbyLeanCameraDollySmooth", lobbyCamera.gameObject.AddComponent<LeanCameraDollySmooth>());
