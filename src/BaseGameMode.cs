@@ -6,7 +6,6 @@ using UnityEngine;
 public class BaseGameMode : MonoBehaviour
 {
     public string enemyPlayerName;
-    public GameMode mode = GameMode.TDM;
     /// <summary>
     /// Seconds of play before the round ends on time.
     /// </summary>

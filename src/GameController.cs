@@ -33,7 +33,6 @@ public class GameController : DIBehaviour
 
     public GameObject PlayerUnit { get; private set; }
     public GameObject BotUnit { get; private set; }
-    public float TimeLeft => _timeLeft;
 
     protected override void Awake()
     {

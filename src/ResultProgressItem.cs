@@ -18,7 +18,6 @@ public class ResultProgressItem : MonoBehaviour
     private Tween _tween;
 
     public Image ProgressBar => _progressBar;
-    public float Value => _value;
 
     public void SetValue(float value)
     {

@@ -8,17 +8,13 @@ namespace SeltaRia.Core
 
         public bool Success => Error == null;
 
-        public object Data { get; private set; }
-
         public void setData(object data)
         {
-            Data = data;
         }
 
         public void reset()
         {
             Error = null;
-            Data = null;
         }
     }
 }

@@ -8,15 +8,12 @@ namespace SeltaRia.Core
     /// </summary>
     public abstract class Service : MonoBehaviour, IService
     {
-        protected INotificationDispatcher _notificationDispatcher;
-
         private ServiceStatus _status = ServiceStatus.Offline;
 
         public bool IsPaused { get; set; }
 
         public virtual void initialize(INotificationDispatcher notificationDispatcher)
         {
-            _notificationDispatcher = notificationDispatcher;
             setStatus(ServiceStatus.Ready);
         }
 
