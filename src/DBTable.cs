@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Text.Json.Nodes;
 
 /// <summary>
 /// Base of every table. The constructor loads the rows at once through the virtual LoadTestData,
@@ -49,6 +50,19 @@ public class DBTable
     protected void AddRecord(DBRecord record)
     {
         _records.Add(record);
+    }
+
+    /// <summary>
+    /// User tables: adds the rows the user file holds for this table.
+    /// </summary>
+    protected void LoadSavedRows()
+    {
+        foreach (JsonObject row in UserDBManager.GetSavedRows(TableName))
+        {
+            DBRecord saved = MakeRecord();
+            UserDBManager.ReadRecord(saved, row);
+            AddRecord(saved);
+        }
     }
 
     public DBRecord GetRecordById(int id)

@@ -14,9 +14,6 @@ public class RandomNamesSettings : ScriptableObject, ISettings
     /// </summary>
     public string GetRandomName()
     {
-        if (names == null || names.Length == 0)
-            return string.Empty;
-
-        return names[URandom.core.Range(0, names.Length)];
+        return URandom.core.Pick(names);
     }
 }

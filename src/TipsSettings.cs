@@ -11,9 +11,6 @@ public class TipsSettings : ScriptableObject, ISettings
 
     public string GetRandomTip()
     {
-        if (tips == null || tips.Length == 0)
-            return string.Empty;
-
-        return tips[URandom.core.Range(0, tips.Length)];
+        return URandom.core.Pick(tips);
     }
 }

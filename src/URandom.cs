@@ -16,4 +16,12 @@ public class URandom
 
         return _random.Next(min, max);
     }
+
+    /// <summary>
+    /// A random entry; none (null or empty) gives an empty string.
+    /// </summary>
+    public string Pick(string[] items)
+    {
+        return items == null || items.Length == 0 ? string.Empty : items[Range(0, items.Length)];
+    }
 }

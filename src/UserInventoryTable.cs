@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Text.Json.Nodes;
 using SeltaRia.Game;
 
 /// <summary>
@@ -26,12 +25,7 @@ public class UserInventoryTable : DBTable
 
     protected override void LoadTestData()
     {
-        foreach (JsonObject row in UserDBManager.GetSavedRows(TableName))
-        {
-            UserInventoryRecord saved = MakeRecord() as UserInventoryRecord;
-            UserDBManager.ReadRecord(saved, row);
-            AddRecord(saved);
-        }
+        LoadSavedRows();
 
         if (UserDBManager.HasSavedData)
             return;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.Json.Nodes;
 using SeltaRia.Game;
 
 /// <summary>
@@ -65,12 +64,7 @@ public class UserTable : DBTable
 
     protected override void LoadTestData()
     {
-        foreach (JsonObject row in UserDBManager.GetSavedRows(TableName))
-        {
-            UserRecord saved = MakeRecord() as UserRecord;
-            UserDBManager.ReadRecord(saved, row);
-            AddRecord(saved);
-        }
+        LoadSavedRows();
 
         if (_records.Count > 0)
             return;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.Json.Nodes;
 using SeltaRia.Game;
 
 /// <summary>
@@ -46,12 +45,7 @@ public class UserTankShopSlotTable : DBTable
 
     protected override void LoadTestData()
     {
-        foreach (JsonObject row in UserDBManager.GetSavedRows(TableName))
-        {
-            UserTankShopSlotRecord saved = MakeRecord() as UserTankShopSlotRecord;
-            UserDBManager.ReadRecord(saved, row);
-            AddRecord(saved);
-        }
+        LoadSavedRows();
 
         for (int slot = 1; slot <= SlotCount; slot++)
         {
