@@ -52,11 +52,6 @@ public class UserInventoryTable : DBTable
         }
     }
 
-    public override void Save()
-    {
-        UserDBManager.Save();
-    }
-
     public bool HasItem(int idItem)
     {
         return GetItemCount(idItem) > 0;

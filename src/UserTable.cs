@@ -123,6 +123,12 @@ public class UserTable : DBTable
     /// </summary>
     public void AddMoney(MoneyType moneyType, int amount)
     {
+        ChangeMoney(moneyType, amount);
+        Save();
+    }
+
+    private void ChangeMoney(MoneyType moneyType, int amount)
+    {
         switch (moneyType)
         {
             case MoneyType.Coins:
@@ -132,8 +138,6 @@ public class UserTable : DBTable
                 Current.gems = Math.Max(Current.gems + amount, 0);
                 break;
         }
-
-        Save();
     }
 
     public int GetPlayerLevel()
@@ -182,16 +186,7 @@ public class UserTable : DBTable
                 return false;
         }
 
-        switch (moneyType)
-        {
-            case MoneyType.Coins:
-                Current.coins -= price;
-                break;
-            case MoneyType.Gems:
-                Current.gems -= price;
-                break;
-        }
-
+        ChangeMoney(moneyType, -price);
         Current.skillPoints -= skillPoints;
 
         switch (itemRecord.ItemType)
