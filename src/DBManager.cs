@@ -21,6 +21,7 @@ public static class DBManager
     public static WeaponTable weaponTable;
     public static WeaponUpgradeTable weaponUpgradeTable;
     public static AbilityTable abilityTable;
+    public static WeaponUpgradeAbilityTable weaponUpgradeAbilityTable;
     public static WeaponUpgradeRewardTable weaponUpgradeRewardTable;
     public static SkillTreeTable skillTreeTable;
     public static SkillTable skillTable;
@@ -49,7 +50,9 @@ public static class DBManager
         weaponUpgradeTable = new WeaponUpgradeTable();
         LinkWeaponUpgradeAbilities();
 
+        // Abilities and weapon upgrades (with their abilities) before the upgrade-ability links.
         abilityTable = new AbilityTable();
+        weaponUpgradeAbilityTable = new WeaponUpgradeAbilityTable();
         weaponUpgradeRewardTable = new WeaponUpgradeRewardTable();
 
         skillTreeTable = new SkillTreeTable();
