@@ -84,7 +84,11 @@ public class AlertTests
     public void ButtonPress_PlaysTheClickSoundOfTheGameData()
     {
         using var run = Lobby();
-        run.Do("tap MainMenuPanel/Hangar");
-        Assert.Contains("Sound: Click", run.Output);
+        foreach (var button in new[] { "MainMenuPanel/Hangar", "TopPanel/Coins/Add", "ShopScreen/ChestsButton" })
+        {
+            var before = run.Output.Length;
+            run.Do("tap " + button);
+            Assert.Contains("Sound: Click", run.Output.Substring(before));
+        }
     }
 }
