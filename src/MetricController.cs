@@ -36,6 +36,12 @@ public class MetricController : MonoBehaviour
             metric.Revenue(productId, count, cost);
     }
 
+    public void UpgradeWeapon(string weaponName, int levelUpgrade)
+    {
+        foreach (var metric in _metrics)
+            metric.UpgradeWeapon(weaponName, levelUpgrade);
+    }
+
     public void AddMatch()
     {
         int count = increment(MATCH_COUNT_KEY);

@@ -200,6 +200,7 @@ public class UserTable : DBTable
                     Current.skillPoints += reward.addSkillPoints;
                     AddExp(reward.addExp);
                 }
+                MetricController.instance.UpgradeWeapon(upgradeRecord.weaponRecord.weaponName, upgradeRecord.upgradeLevel);
                 break;
             case ItemType.ConvertGemsToCoins:
                 Current.coins += itemRecord.cardCost.GetValue() * count;

@@ -63,6 +63,7 @@ public class HangarTests
         Assert.Equal("Level 2", Text("TankUpgradeScreen/NewLevel"));
         Assert.Equal("20", Text("TankUpgradeScreen/Exp/Value"));
         Assert.Equal("1", Text("TankUpgradeScreen/SkillPoints/Value"));
+        Assert.Contains("Amplitude: upgrade_weapon {Weapon=Pistol, Upgrade=1}", run.Output);
 
         run.Do("tap TankUpgradeScreen/Close");
         Assert.Equal("Level 2", Text("HangarScreen/Slots/Slot0/Level"));

@@ -41,8 +41,9 @@ public class MainMenuTests
         Assert.Contains("Enter your name (max 12 chars)...", run.Show());
 
         run.Do("tap EnterNameDialog/Random");
-        Assert.Contains(EngineHost.Find("EnterNameDialog/Input").GetComponent<TMP_InputField>().text,
-            ((RandomNamesSettings)DIContainer.Resolve(typeof(RandomNamesSettings))).names);
+        var randomName = EngineHost.Find("EnterNameDialog/Input").GetComponent<TMP_InputField>().text;
+        Assert.Contains(((RandomNamesSettings)DIContainer.Resolve(typeof(RandomNamesSettings))).names,
+            name => name.Length > 12 ? name.Substring(0, 12) == randomName : name == randomName);
 
         Lobby("Alexander", run);
         var screen = run.Show();
