@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Text.Json.Nodes;
 using SeltaRia.Game;
 
 /// <summary>
@@ -65,12 +64,7 @@ public class UserTable : DBTable
 
     protected override void LoadTestData()
     {
-        foreach (JsonObject row in UserDBManager.GetSavedRows(TableName))
-        {
-            UserRecord saved = MakeRecord() as UserRecord;
-            UserDBManager.ReadRecord(saved, row);
-            AddRecord(saved);
-        }
+        LoadSavedRows();
 
         if (_records.Count > 0)
             return;
@@ -129,6 +123,12 @@ public class UserTable : DBTable
     /// </summary>
     public void AddMoney(MoneyType moneyType, int amount)
     {
+        ChangeMoney(moneyType, amount);
+        Save();
+    }
+
+    private void ChangeMoney(MoneyType moneyType, int amount)
+    {
         switch (moneyType)
         {
             case MoneyType.Coins:
@@ -138,8 +138,6 @@ public class UserTable : DBTable
                 Current.gems = Math.Max(Current.gems + amount, 0);
                 break;
         }
-
-        Save();
     }
 
     public int GetPlayerLevel()
@@ -188,16 +186,7 @@ public class UserTable : DBTable
                 return false;
         }
 
-        switch (moneyType)
-        {
-            case MoneyType.Coins:
-                Current.coins -= price;
-                break;
-            case MoneyType.Gems:
-                Current.gems -= price;
-                break;
-        }
-
+        ChangeMoney(moneyType, -price);
         Current.skillPoints -= skillPoints;
 
         switch (itemRecord.ItemType)
@@ -211,6 +200,7 @@ public class UserTable : DBTable
                     Current.skillPoints += reward.addSkillPoints;
                     AddExp(reward.addExp);
                 }
+                MetricController.instance.UpgradeWeapon(upgradeRecord.weaponRecord.weaponName, upgradeRecord.upgradeLevel);
                 break;
             case ItemType.ConvertGemsToCoins:
                 Current.coins += itemRecord.cardCost.GetValue() * count;
