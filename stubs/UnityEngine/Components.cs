@@ -95,7 +95,10 @@ namespace UnityEngine
     public abstract class Renderer : Component
     {
         [SerializeField] internal Material _material;
+        [SerializeField] internal bool _enabled = true;
         private bool _instanced;
+
+        public bool enabled { get { return _enabled; } set { _enabled = value; } }
 
         // Like Unity, reading .material gives this renderer its own copy.
         public Material material
