@@ -15,7 +15,6 @@ namespace UnityEngine.Purchasing
 
     public interface IStoreListener
     {
-        void OnInitializeFailed(InitializationFailureReason error);
         PurchaseProcessingResult ProcessPurchase(PurchaseEventArgs e);
         void OnPurchaseFailed(Product i, PurchaseFailureReason p);
         void OnInitialized(IStoreController controller, IExtensionProvider extensions);
@@ -25,15 +24,9 @@ namespace UnityEngine.Purchasing
     {
         ProductCollection products { get; }
         void InitiatePurchase(Product product);
-        void InitiatePurchase(string productId);
-        void ConfirmPendingPurchase(Product product);
     }
 
-    public interface IStoreExtension { }
-
-    public interface IAppleExtensions : IStoreExtension { void RestoreTransactions(Action<bool> callback); }
-
-    public interface IExtensionProvider { T GetExtension<T>() where T : IStoreExtension; }
+    public interface IExtensionProvider { }
 
     public interface IPurchasingModule { }
 
@@ -130,7 +123,7 @@ namespace UnityEngine.Purchasing
     }
 
     // The billing stand-in's store. Tests may set PayNextPurchase to make the next purchase pay.
-    public sealed class StandInStore : IStoreController, IExtensionProvider, IAppleExtensions
+    public sealed class StandInStore : IStoreController, IExtensionProvider
     {
         private static Dictionary<string, JsonElement> _catalog;
         private readonly IStoreListener _listener;
@@ -155,8 +148,6 @@ namespace UnityEngine.Purchasing
 
         public ProductCollection products { get; private set; }
 
-        public void InitiatePurchase(string productId) { InitiatePurchase(products.WithID(productId)); }
-
         public void InitiatePurchase(Product product)
         {
             Engine.Schedule(0f, null, () =>
@@ -167,11 +158,5 @@ namespace UnityEngine.Purchasing
                 _listener.ProcessPurchase(new PurchaseEventArgs(product));
             });
         }
-
-        public void ConfirmPendingPurchase(Product product) { }
-
-        public T GetExtension<T>() where T : IStoreExtension { return this is T t ? t : default(T); }
-
-        public void RestoreTransactions(Action<bool> callback) { Engine.Schedule(0f, null, () => callback?.Invoke(true)); }
     }
 }
