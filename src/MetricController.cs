@@ -42,6 +42,18 @@ public class MetricController : MonoBehaviour
             metric.UpgradeWeapon(weaponName, levelUpgrade);
     }
 
+    public void SpentCoins(int count)
+    {
+        foreach (var metric in _metrics)
+            metric.SpentCoins(count);
+    }
+
+    public void SpentGems(int count)
+    {
+        foreach (var metric in _metrics)
+            metric.SpentGems(count);
+    }
+
     public void AddMatch()
     {
         int count = increment(MATCH_COUNT_KEY);

@@ -133,9 +133,11 @@ public class UserTable : DBTable
         {
             case MoneyType.Coins:
                 Current.coins = Math.Max(Current.coins + amount, 0);
+                if (amount < 0) MetricController.instance.SpentCoins(-amount);
                 break;
             case MoneyType.Gems:
                 Current.gems = Math.Max(Current.gems + amount, 0);
+                if (amount < 0) MetricController.instance.SpentGems(-amount);
                 break;
         }
     }

@@ -50,6 +50,7 @@ public class ShopTests
         Assert.Equal(cards + offer.count.GetValue(), Cards(idCard));
         Assert.True(offer.buyed);
         Assert.Contains("Purchasing operation complette", run.Show());
+        Assert.Contains("Amplitude: addUserProperty user_spent_coins+=" + price, run.Output);
         Assert.Contains("BOUGHT", run.Show());
         Assert.DoesNotContain("GET NOW", run.Show());
 
@@ -172,6 +173,7 @@ public class ShopTests
 
         run.Do("tap " + Bank + "BankShopItem/Buy");
         Assert.Equal(90, User.gems);
+        Assert.Contains("Amplitude: addUserProperty user_spent_gems+=10", run.Output);
         Assert.Equal(1000, User.coins);
         Assert.Contains("Purchasing operation complette", run.Show());
     }
