@@ -51,9 +51,16 @@ namespace UnityEngine
     }
 
     // Stands in for the animation clips: "events" maps a trigger name to the clip events it fires by SendMessage.
+    // The clips of "defaultState" (a key of "events") play each time the animator is enabled, as Unity's entry state does.
     public class Animator : Behaviour
     {
         [SerializeField] internal Dictionary<string, List<ClipEvent>> events = new Dictionary<string, List<ClipEvent>>();
+        [SerializeField] internal string defaultState;
+
+        internal void OnEnabled()
+        {
+            if (defaultState != null) SetTrigger(defaultState);
+        }
 
         public void SetTrigger(string name)
         {

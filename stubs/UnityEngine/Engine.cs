@@ -122,6 +122,7 @@ namespace UnityEngine
             {
                 b._onEnabled = true;
                 if (mb != null) Call(mb, Msg.OnEnable);
+                (b as Animator)?.OnEnabled();
             }
         }
 

@@ -64,6 +64,9 @@ public class HangarTests
         Assert.Equal("20", Text("TankUpgradeScreen/Exp/Value"));
         Assert.Equal("1", Text("TankUpgradeScreen/SkillPoints/Value"));
         Assert.Contains("Amplitude: upgrade_weapon {Weapon=Pistol, Upgrade=1}", run.Output);
+        Assert.Equal("4/4", Text("TankUpgradeScreen/Cards"));
+        run.Do("wait 3");
+        Assert.Equal("0/4", Text("TankUpgradeScreen/Cards"));
 
         run.Do("tap TankUpgradeScreen/Close");
         Assert.Equal("Level 2", Text("HangarScreen/Slots/Slot0/Level"));
