@@ -39,12 +39,9 @@ namespace SeltaRia.Core
             _link.dispatch(notificationType, notificationParams);
         }
 
-        /// <summary>
-        /// Several arguments reach the handlers as one object[]; none (or a null array) as null.
-        /// </summary>
         protected void dispatch(NotificationType notificationType, params object[] notificationParams)
         {
-            _link.dispatch(notificationType, notificationParams == null || notificationParams.Length == 0 ? null : notificationParams);
+            _link.dispatchAll(notificationType, notificationParams);
         }
 
         /// <summary>

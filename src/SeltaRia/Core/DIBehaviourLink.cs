@@ -47,6 +47,14 @@ namespace SeltaRia.Core
         }
 
         /// <summary>
+        /// Several arguments reach the handlers as one object[]; none (or a null array) as null.
+        /// </summary>
+        public void dispatchAll(NotificationType notificationType, object[] notificationParams)
+        {
+            dispatch(notificationType, notificationParams == null || notificationParams.Length == 0 ? null : notificationParams);
+        }
+
+        /// <summary>
         /// Drops the subscriptions and a pending app-initialized call.
         /// </summary>
         public void destroy()

@@ -35,7 +35,7 @@ namespace SeltaRia.Core
 
         protected void dispatch(NotificationType notificationType, params object[] notificationParams)
         {
-            _link.dispatch(notificationType, notificationParams == null || notificationParams.Length == 0 ? null : notificationParams);
+            _link.dispatchAll(notificationType, notificationParams);
         }
     }
 }
