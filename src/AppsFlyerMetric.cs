@@ -14,12 +14,13 @@ public class AppsFlyerMetric : BaseMetric
 
     public override void Revenue(string productId, int count, float cost)
     {
-        AppsFlyer.trackRichEvent("af_level_achieved", new Dictionary<string, string>
+        AppsFlyer.trackRichEvent("af_purchase", new Dictionary<string, string>
         {
             {"af_content_id", productId},
             {"af_content_type", "hard_inapp"},
             {"af_revenue", cost.ToString(CultureInfo.InvariantCulture)},
-            {"af_currency", "USD"}
+            {"af_currency", "USD"},
+            {"af_quantity", count.ToString(CultureInfo.InvariantCulture)}
         });
     }
 }

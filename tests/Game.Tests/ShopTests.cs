@@ -198,7 +198,7 @@ public class ShopTests
         Assert.Equal(200, User.gems);
         Assert.Contains("Purchasing operation complette", run.Show());
         Assert.Contains("Amplitude: revenue {productId=gems_pack_1, quantity=1, price=0.99", run.Output);
-        Assert.Contains("AppsFlyer: af_level_achieved {af_content_id=gems_pack_1", run.Output);
+        Assert.Contains("AppsFlyer: af_purchase {af_content_id=gems_pack_1, af_content_type=hard_inapp, af_revenue=0.99, af_currency=USD, af_quantity=1}", run.Output);
 
         run.Do("tap Alert/Ok", "tap " + Bank + "IAPShopItem/Buy");
         Assert.Equal(200, User.gems);

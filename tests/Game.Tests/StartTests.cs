@@ -1,3 +1,5 @@
+using SeltaRia.Communication;
+using UnityEngine;
 using Xunit;
 
 public class StartTests
@@ -16,5 +18,9 @@ public class StartTests
         var menu = run.Show();
         Assert.DoesNotContain("LoadingLogo", menu);
         Assert.Contains("EnterNameDialog", menu);
+
+        // The initial connection check ends within its 5 s timeout, connected or not.
+        run.Do("wait 1");
+        Assert.True(Object.FindObjectOfType<ConnectionService>().InitialCheckComplete);
     }
 }

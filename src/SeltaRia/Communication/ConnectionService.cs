@@ -26,6 +26,7 @@ namespace SeltaRia.Communication
         public override void run()
         {
             base.run();
+            StartCoroutine(runInitialConnectionCheck_co());
         }
 
         public override void pause(bool paused)

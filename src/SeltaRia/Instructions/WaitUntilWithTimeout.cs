@@ -32,7 +32,7 @@ namespace SeltaRia.Instructions
                     return false;
                 }
 
-                return _predicate();
+                return !_predicate();
             }
         }
     }
