@@ -101,6 +101,11 @@ public class CaseOpeningScreen : BaseDialogController
     {
         base.InitWithData(data);
         _canClose = false;
+        // A reused screen starts the list step again and shows what the previous list step hid.
+        IsCaseOpeningAnimationNextStepStart = false;
+        _cardsInfo.gameObject.SetActive(true);
+        _cardsRotateAnimator.gameObject.SetActive(true);
+        _rewardsCountHolder.alpha = 1;
         // Sorted by item id so the single cards and the list appear in the same order; money
         // rewards have ids of 0 or less.
         _playerDataService.BoxOpenRewardList.Sort((ItemData x, ItemData y) =>
@@ -188,7 +193,7 @@ public class CaseOpeningScreen : BaseDialogController
         }
         else
         {
-
+            _isCard = false;
             _cardMoneyItem.SetActive(true);
             _moneyCount.text = reward.count.ToString();
             _cardShirtUSprite.sprite = _cardShirtCommonSprite;

@@ -65,6 +65,9 @@ public class CasePreviewScreen : BaseDialogController
         _commonCardsAmount.text = "0";
         _rareCardsAmount.text = "0";
         _epicCardsAmount.text = "0";
+        _commonCardsContainer.SetActive(true);
+        _rareCardsContainer.SetActive(true);
+        _epicCardsContainer.SetActive(true);
         
         // A pack whose min is below its max shows as "min-max"; otherwise only the min is shown.
         // The money label stays visible and reads "0" when there is no money pack.
@@ -251,8 +254,7 @@ public class CasePreviewScreen : BaseDialogController
 
     public void OnUnlockNowButtonClick()
     {
-        // The check is for gems even when the price is in coins.
-        if (_playerDataService.IsEnoughGems(_unlockNowPrice))
+        if (UserDBManager.user.HasMoney(_unlockNowMoneyType, _unlockNowPrice))
         {
             bool success = false;
             success = UserDBManager.user.BuyItem(_chestRecord.idItem,_unlockNowPrice,0,_unlockNowMoneyType,1);

@@ -63,24 +63,25 @@ public class GameArenaTable : DBTable
 	}
 
 	/// <summary>
-	/// Weighted pick that treats this table's records as ChestRecord.
+	/// Weighted pick among the chest table's records; with a zero weight sum the first chest is
+	/// returned.
 	/// </summary>
 	public ChestRecord GetRandomChest()
 	{
 		int sumWeights = 0;
 
-		foreach (ChestRecord record in _records)
+		foreach (ChestRecord record in DBManager.chestTable.Records)
 		{
 			sumWeights += record.weight;
 		}
 
 		int random = URandom.gameplay.Range(0, sumWeights);
 
-		foreach (ChestRecord record in _records)
+		foreach (ChestRecord record in DBManager.chestTable.Records)
 		{
 			random -= record.weight;
 
-			if (random <= 0)
+			if (random < 0 || sumWeights == 0)
 			{
 				return record;
 			}

@@ -65,12 +65,15 @@ public class ShopCasePreviewScreen : BaseDialogController
         // Unknown cards get no row of their own but still count toward the total card range below.
         var unknown = DBManager.chestTable.GetMinMaxDataFromChest(ChestId, ChestPackTypes.Unknown);
 
-        // Every amount is reset first so a reused dialog never shows a range from the previous
-        // chest.
+        // Every amount and tier is reset first so a reused dialog never shows a range from the
+        // previous chest, nor hides a tier that chest lacked.
         _moneyAmount.text = "0";
         _commonCardsAmount.text = "0";
         _rareCardsAmount.text = "0";
         _epicCardsAmount.text = "0";
+        _commonCardsContainer.SetActive(true);
+        _rareCardsContainer.SetActive(true);
+        _epicCardsContainer.SetActive(true);
         
         if (!money.IsZero())
         {
@@ -83,8 +86,6 @@ public class ShopCasePreviewScreen : BaseDialogController
         }
         else
         {
-            // Containers are only ever hidden here, never re-shown, so an empty tier stays hidden
-            // for the rest of this instance's life.
             _commonCardsContainer.SetActive(false);
         }
 

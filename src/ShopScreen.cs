@@ -365,9 +365,8 @@ public class ShopScreen : BaseDialogController
         Product product = _storeService.GetProductById(iapProduct.ProductId);
         if (product != null)
         {
-            // Revenue is reported only when the product can still be looked up, using its payout
-            // quantity.
-            MetricController.instance.Revenue(productId,1, (float)product.definition.payout.quantity);
+            // Revenue is reported only when the product can still be looked up, using its price.
+            MetricController.instance.Revenue(productId,1, (float)product.metadata.localizedPrice);
         }
     }
     

@@ -115,7 +115,7 @@ public class ChestTests
     }
 
     [Fact]
-    public void UnlockNow_WithTooFewGems_ChangesNothing()
+    public void UnlockNow_WithTooFewGems_ChangesNothing_UnlessThePriceIsInCoins()
     {
         using var run = Lobby(() =>
         {
@@ -129,6 +129,13 @@ public class ChestTests
         Assert.Equal(5, User.gems);
         Assert.Equal(1, UserDBManager.user.GetChestInSlot(0));
         Assert.Contains("CasePreviewScreen", run.Show());
+
+        // A wooden chest priced in coins is paid from the coins, whatever the gems.
+        DBManager.itemTable.GetRecordById<ItemRecord>(21).MoneyType = MoneyType.Coins;
+        run.Do("wait 1", "tap CasePreviewScreen/UnlockNow");
+        Assert.Equal(5, User.gems);
+        Assert.Contains("Amplitude: addUserProperty user_spent_coins+=", run.Output);
+        Assert.Equal(0, UserDBManager.user.GetChestInSlot(0));
     }
 
     [Fact]
@@ -172,6 +179,12 @@ public class ChestTests
         entries.ForEach(e => e.weight = 0);
         entries[^1].weight = 1;
         Assert.All(Enumerable.Range(0, 50), _ => Assert.Same(entries[^1], DBManager.itemPackTable.GetRandomRecordFromPack(4)));
+
+        // And in the arena table's pick, which draws from every chest.
+        var chests = DBManager.chestTable.Records.Cast<ChestRecord>().ToList();
+        chests.ForEach(c => c.weight = 0);
+        chests[^1].weight = 1;
+        Assert.All(Enumerable.Range(0, 50), _ => Assert.Same(chests[^1], DBManager.gameArenaTable.GetRandomChest()));
     }
 
     private static void AddPack(int id, params (int idItem, int count)[] entries)

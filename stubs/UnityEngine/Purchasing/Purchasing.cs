@@ -50,17 +50,11 @@ namespace UnityEngine.Purchasing
         }
     }
 
-    public class PayoutDefinition
-    {
-        public double quantity { get; internal set; }
-    }
-
     public class ProductDefinition
     {
         public ProductDefinition(string id) { this.id = id; }
 
         public string id { get; private set; }
-        public PayoutDefinition payout { get; internal set; }
     }
 
     public class ProductMetadata
@@ -112,7 +106,6 @@ namespace UnityEngine.Purchasing
                     meta.localizedPriceString = Str(e, "localizedPriceString");
                     meta.localizedPrice = e.TryGetProperty("localizedPrice", out var p) ? p.GetDecimal() : 0m;
                 }
-                def.payout = new PayoutDefinition { quantity = (double)meta.localizedPrice };
                 products.Add(new Product(def, meta, known));
             }
             var controller = new StandInStore(listener, new ProductCollection(products.ToArray()));
