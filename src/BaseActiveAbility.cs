@@ -36,8 +36,8 @@ public class BaseActiveAbility : DIBehaviour
 
     public bool ActivateAbility()
     {
-        // Refused before InitSettings or while reloading.
-        if (!_inited || GetReloadingProgress() < 1f)
+        // Refused before InitSettings, while reloading or while still active.
+        if (!_inited || GetReloadingProgress() < 1f || GetRemainedTime() > 0f)
             return false;
 
         if (!CanActivateAbility())
@@ -103,8 +103,6 @@ public class BaseActiveAbility : DIBehaviour
 
     public float GetRemainedTime()
     {
-        // If durationTime is longer than reloadTime, the ability can be activated again while
-        // still active.
         return _activateTime > 0f && Time.time < _activateTime + durationTime ? _activateTime + durationTime - Time.time : 0f;
     }
 

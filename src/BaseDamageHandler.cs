@@ -165,7 +165,7 @@ public class BaseDamageHandler : DIPhotonBehaviour
     {
         yield return new WaitForSeconds(destroyDelay);
         InstantiateOnDestroy();
-        if (!PhotonNetwork.offlineMode && photonView.isMine)
+        if (PhotonNetwork.offlineMode || photonView.isMine)
         {
             PhotonNetwork.Destroy(gameObject);
         }

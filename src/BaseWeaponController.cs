@@ -119,6 +119,7 @@ public class BaseWeaponController : DIPhotonBehaviour
         for (var i = 0; i < weaponSlots.Length; i++)
         {
             _params[i * 2] = i;
+            _params[i * 2 + 1] = weaponSlots[i].idWeaponUpgrade;
         }
         if (PhotonNetwork.offlineMode)
         {
@@ -147,13 +148,13 @@ public class BaseWeaponController : DIPhotonBehaviour
                 continue;
             }
             int slotIndex = (int)objects[i * 2];
-            string weaponPrefab = objects[i * 2 + 1] as string;
-            int weaponUpgradeId = (i * 2 + 2 < objects.Length && objects[i * 2 + 2] is int) ? (int)objects[i * 2 + 2] : 0;
+            int weaponUpgradeId = objects[i * 2 + 1] is int ? (int)objects[i * 2 + 1] : 0;
             if (weaponSlots == null || slotIndex < 0 || slotIndex >= weaponSlots.Length)
             {
                 Debug.LogError("Error LoadWeaponRPC");
                 continue;
             }
+            weaponSlots[slotIndex].idWeaponUpgrade = weaponUpgradeId;
             weaponSlots[slotIndex].Init();
         }
         weaponLoadComplete = true;

@@ -236,8 +236,8 @@ public class BattleScreen : BaseDialogController
                 dispatch(NotificationType.CloseDialog, CloseDialogNotificationParams.Get(ViewName.Alert, true));
             }
         }
-        // F4 makes a bet at the current rating and settles it as won.
-        if (Input.GetKeyDown(KeyCode.F4))
+        // F4 makes a bet at the current rating and settles it as won; in a development build only.
+        if (Debug.isDebugBuild && Input.GetKeyDown(KeyCode.F4))
         {
             UserDBManager.user.MakeBet(UserDBManager.user.Current.playerRaiting.GetValue());
             UserDBManager.user.LiquidateBet(true);
@@ -269,9 +269,16 @@ public class BattleScreen : BaseDialogController
 
 	private IEnumerator ConnectToRoom()
 	{
-		// Waits each frame until Photon reports the joined room.
+		// Waits each frame until Photon reports the joined room; a failed join or a dropped
+		// connection ends the wait and closes the versus screen, so the button works again.
 		while(PhotonNetwork.room == null)
 		{
+			if (!PhotonNetwork.connected)
+			{
+				_connectingToRoom = false;
+				dispatch (NotificationType.CloseDialog, CloseDialogNotificationParams.Get (ViewName.VersusScreen, true));
+				yield break;
+			}
 			yield return null;
 		}
 

@@ -10,7 +10,7 @@ using UnityEngine;
 /// The running match. After the versus screen the player picks a launched weapon (TankChooseScreen,
 /// "ITUC"), then a side (ChooseSideScreen); StartGameWithSide spawns the player's unit and the bot
 /// through Photon at the sides' spawn points and the phase goes NotStarted -> Playing. The match
-/// ends (GameEnd) when one side's unit is destroyed or the mode's time is up; the result is left in
+/// ends (GameEnd) when one side's unit dies or the mode's time is up; the result is left in
 /// bl_UIReferences and the player properties, and ResultDialog follows.
 /// </summary>
 public class GameController : DIBehaviour

@@ -81,12 +81,13 @@ public class TankChooseScreen : BaseDialogController
         if (_startTimer > 0f)
         {
             _timer.text = string.Format("{0:0}", _startTimer + firstWaitingTime - PhotonNetwork.time);
-            // When time runs out, a random item is clicked. Its button is called directly, so a
-            // disabled or greyed item can still be picked.
+            // When time runs out, a random launched item is clicked; items not launched have their
+            // button disabled and are left out.
             if (_startTimer + firstWaitingTime - PhotonNetwork.time <= 0 && _itemsList != null && _itemsList.Count > 0)
             {
-                int index = URandom.core.Range(0, _itemsList.Count);
-                _itemsList[index].GetComponent<HangarTanksListItem>().OnButtonClick();
+                List<HangarTanksListItem> launched = _itemsList.FindAll(item => item._button.enabled);
+                int index = URandom.core.Range(0, launched.Count);
+                launched[index].GetComponent<HangarTanksListItem>().OnButtonClick();
             }
         }
         _timer.alpha = _startTimer > 0f ? 1f : 0f;

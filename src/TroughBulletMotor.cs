@@ -33,7 +33,7 @@ public class TroughBulletMotor : BaseBulletMotor
             }
 
 
-            if ((1792 & hit.collider.gameObject.layer) == 0
+            if ((1792 & (1 << hit.collider.gameObject.layer)) == 0
                  && receiver == null)
             {
                 lifeTime = (hit.distance / speed);

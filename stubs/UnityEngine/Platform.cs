@@ -56,6 +56,9 @@ namespace UnityEngine
 
     public static class Debug
     {
+        // The Player runs as a development build; a test may set false to play a release build.
+        public static bool isDebugBuild { get; set; } = true;
+
         public static void Log(object message) { Console.WriteLine(message); }
         public static void LogWarning(object message) { Console.WriteLine("Warning: " + message); }
         public static void LogError(object message) { Console.WriteLine("Error: " + message); }

@@ -63,6 +63,8 @@ public class CombatTests
         Assert.Contains("Ammo \"3\"", run.Show());
         Assert.NotNull(EngineHost.Find("GenericParticles"));
         Assert.Equal(GamePhase.GameEnd, Game.GameController.phase);
+        run.Do("wait 2");
+        Assert.Null(Bot);   // gone after its destroy delay
     }
 
     [Fact]
@@ -191,5 +193,13 @@ public class CombatTests
         Assert.Equal(100 - 12 - 24, nearBot.HitPoints);
         Assert.Equal(100 - 24, farBot.HitPoints);
         Assert.Equal(11, Weapon.Capacity);
+
+        // A wall on the Obstacle layer, without a damage zone, in front: the through bullet passes it.
+        var wall = new GameObject("Wall") { layer = CustomLayers.Obstacle };
+        wall.AddComponent<BoxCollider>();
+        wall.transform.position = nearBot.transform.position + new Vector3(0, 1, -5);
+        run.Do("wait 15", "tap GameScreen/HUD/Abilities/Ability0", "wait 1");
+        Assert.Equal(100 - 12 - 24 - 24, nearBot.HitPoints);
+        Assert.Equal(100 - 24 - 24, farBot.HitPoints);
     }
 }

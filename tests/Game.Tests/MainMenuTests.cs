@@ -153,6 +153,17 @@ public class MainMenuTests
         Assert.DoesNotContain("BattleScreen", shop);
     }
 
+    [Fact]
+    public void F4_SettlesAWonBetInTheLobby_OnlyInADevelopmentBuild()
+    {
+        using var run = Lobby();
+        Debug.isDebugBuild = false;
+        try { run.Do("key F4"); } finally { Debug.isDebugBuild = true; }
+        Assert.Equal(0, UserDBManager.user.Current.playerRaiting.GetValue());
+        run.Do("key F4", "wait 1");
+        Assert.Contains("Rating \"30\"", run.Show());
+    }
+
     private static bool Enabled<T>(string path) where T : Behaviour => EngineHost.Find(path).GetComponent<T>().enabled;
 
     [Fact]

@@ -1,4 +1,5 @@
 using System.Linq;
+using System.Reflection;
 using SeltaRia.Core;
 using UnityEngine;
 using Xunit;
@@ -63,6 +64,16 @@ public class MatchTests
     }
 
     [Fact]
+    public void ToBattle_WithoutConnection_ClosesVersusScreen_AndWorksOnceItIsBack()
+    {
+        using var run = Lobby();
+        run.Do("network off", "tap BattleScreen/ToBattle", "wait 1");
+        Assert.DoesNotContain("VersusScreen", run.Show());
+        run.Do("network on", "tap BattleScreen/ToBattle");
+        Assert.Equal((int)SceneIDType.GAME_LEVEL, run.Scene);
+    }
+
+    [Fact]
     public void Job17_WeaponThenSideStartsTheMatch()
     {
         using var run = Lobby();
@@ -123,8 +134,12 @@ public class MatchTests
     public void Result_AutoPickThenTimeUpIsADraw_ALossCostsRatingAndContinueLeaves()
     {
         using var run = Lobby();
-        run.Do("tap BattleScreen/ToBattle", "wait 15");  // the weapon is picked when time runs out
-        Assert.Contains(PhotonNetwork.player.CustomProperties["ITUC"], new object[] { 101, 201, 301 });
+        run.Do("tap BattleScreen/ToBattle");
+        PhotonNetwork.player.SetCustomProperties(new ExitGames.Client.Photon.Hashtable { { "TC", 1 } });  // only ITUS0 (101) launched
+        // Seeded so that a pick among all three would take the last one.
+        typeof(URandom).GetField("_random", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(URandom.core, new System.Random(2));
+        run.Do("wait 15");  // the weapon is picked when time runs out
+        Assert.Equal(101, PhotonNetwork.player.CustomProperties["ITUC"]);
         Resolve<IGameService>().GameMode.timeLimit = 2f;
         run.Do("tap ChooseSideScreen/SideA", "wait 3");
         Assert.Contains("Result \"DRAW\"", run.Show());
