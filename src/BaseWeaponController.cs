@@ -148,6 +148,7 @@ public class BaseWeaponController : DIPhotonBehaviour
                 continue;
             }
             int slotIndex = (int)objects[i * 2];
+            string weaponPrefab = objects[i * 2 + 1] as string;
             int weaponUpgradeId = objects[i * 2 + 1] is int ? (int)objects[i * 2 + 1] : 0;
             if (weaponSlots == null || slotIndex < 0 || slotIndex >= weaponSlots.Length)
             {
