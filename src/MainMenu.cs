@@ -96,7 +96,7 @@ public class MainMenu : DIBehaviour
         subscribe(NotificationType.OpenContainerFromShop, OnOpenContainerFromShop);
 
         subscribe(NotificationType.SwitchToMastery, OnSwitchToMastery);
-        subscribe(NotificationType.SwitchToMastery, OnSwitchToNews);
+        subscribe(NotificationType.SwitchToNews, OnSwitchToNews);
         subscribe(NotificationType.SwitchToShop, OnSwitchToShop);
 
         subscribe(NotificationType.MainMenuReturnFromCaseOpening, OnMainMenuReturnFromCaseOpening);

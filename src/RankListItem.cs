@@ -53,6 +53,7 @@ public class RankListItem : DIBehaviour
 
 
     private Tweener _featuresTweener;
+    private Tweener _featuresSlideTweener;
     private Tweener _cardsTweener;
     private Tweener _mapsTweener;
     private Tweener _ratingTweener;
@@ -184,8 +185,7 @@ public class RankListItem : DIBehaviour
         tempPos.x = tempPos.x - 120;
         _featuresUnlockContainer.transform.localPosition = tempPos;
 
-        // This slide is not kept in a field, so KillAllTweens cannot stop it.
-        _featuresUnlockContainer.transform.DOLocalMoveX(initialX, .3f)
+        _featuresSlideTweener = _featuresUnlockContainer.transform.DOLocalMoveX(initialX, .3f)
             .SetDelay(_unlocksShowDuration / 2f + _unlocksShowdelay);
 
         _cardsTweener = _cardsUnlockCanvasGroup.DOFade(1f, _unlocksShowDuration)
@@ -249,6 +249,8 @@ public class RankListItem : DIBehaviour
     private void KillAllTweens()
     {
         if (_featuresTweener != null) _featuresTweener.Kill();
+        // A running slide is finished, not stopped, so the container is back at its layout position.
+        if (_featuresSlideTweener != null) _featuresSlideTweener.Kill(true);
         if (_cardsTweener != null) _cardsTweener.Kill();
         if (_mapsTweener != null) _mapsTweener.Kill();
         if (_ratingTweener != null) _ratingTweener.Kill();

@@ -131,7 +131,8 @@ public class SkillInfoUpgradeScreen : BaseDialogController
         _upgradeButton.SetActive(false);
         if (!isRestricted)
         {
-            if(userItemCount < maxRank)
+            // A skill the tree locks by points spent or by the previous block cannot be bought either.
+            if(userItemCount < maxRank && !_skillItem.IsLocked)
             {
                 _upgradeButton.SetActive(true);
                 // Costs depend on the current rank, so they are the price of reaching rank

@@ -58,6 +58,9 @@ public class SkillItem : DIBehaviour
         }
     }
 
+    // True while the tree shows the lock: by player level, skill points spent or the previous block.
+    public bool IsLocked => _lockHolder.activeSelf;
+
     private Color _color;
     private Color _disabledColor;
 

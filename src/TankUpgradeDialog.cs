@@ -69,6 +69,11 @@ public class TankUpgradeDialog : BaseDialogController
         {
             _prevTankUpgradeId = _prevWeaponUpgradeRecord.id;
         }
+        else
+        {
+            // With no lower level the dialog shows the current level's values and no gains.
+            _prevWeaponUpgradeRecord = _currentWeaponUpgradeRecord;
+        }
 
         _titleTankNameText.text = _weaponRecord.weaponName.ToUpper() + " UPGRADED!";
 

@@ -72,6 +72,8 @@ public class TopPanel : BaseDialogController
 
     private void UpdateSkillPointsText()
     {
+        // A count still running after the panel is destroyed finds no texts to update.
+        if (this == null) return;
         _skillPointsText.text = $"{_currentSkillPoints}";
     }
 
@@ -109,7 +111,8 @@ public class TopPanel : BaseDialogController
             _playerExpText.text = $"{_playerDataService.PlayerExp}";
         }
 
-        _expBar.fillAmount = ((float)_playerDataService.PlayerExp - (float)currentLevelExp) / (nextLevelExp - currentLevelExp);
+        // At the highest level there is no next record, so the bar is full.
+        _expBar.fillAmount = nextLevelExp > currentLevelExp ? ((float)_playerDataService.PlayerExp - (float)currentLevelExp) / (nextLevelExp - currentLevelExp) : 1f;
     }
 
     private void OnPlayerDataChanged()
@@ -152,11 +155,13 @@ public class TopPanel : BaseDialogController
 
     void UpdateCoinsText()
     {
+        if (this == null) return;
         _coinsText.text = $"{_currentCoins}";
     }
 
     void UpdateGemsText()
     {
+        if (this == null) return;
         _diamondsText.text = $"{_currentGems}";
     }
 

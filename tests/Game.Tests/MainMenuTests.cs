@@ -169,6 +169,7 @@ public class MainMenuTests
         run.Do("tap MainMenuPanel/Mastery");
         Assert.True(Active("SkillTreeScreen") && !Active("HangarScreen"));
         Assert.Contains("MainMenuPanel/Mastery [button disabled]", run.Show());
+        Assert.Equal(MainMenuTab.Mastery, PlayerData.MainMenuTab);
 
         run.Do("tap MainMenuPanel/Lobby");
         Assert.True(Active("BattleScreen/ToBattle"));

@@ -108,6 +108,10 @@ public class SkillRankTests
         using var run = Start();
         Open(run, ViewName.SkillTreeScreen);
         Assert.Equal("Bg;Icon;Lock;", Item(run.Show(), "assault_reload"));
+        // Locked by skill points spent at player level 1: the info offers no Upgrade.
+        run.Do("tap assault_reload");
+        Assert.DoesNotContain("Upgrade [button]", run.Show());
+        run.Do("tap SkillInfoUpgradeScreen/Close");
 
         SetSkill("assault_damage", 2);
         run.Do("wait 0.1");

@@ -111,5 +111,6 @@ namespace SeltaRia.Core
         /// Add new members after this one. Inserting earlier renumbers every member that follows.
         /// </summary>
         MainMenuEmulateClick,
+        SwitchToNews,
     }
 }
