@@ -12,7 +12,7 @@ using SeltaRia.Core;
 /// Hangar list entry: shows a tank's rarity, level and card progress, and starts a drag after the
 /// pointer is held on an owned tank.
 /// </summary>
-public class HangarTanksListItem : DIBehaviour, IPointerDownHandler, IPointerExitHandler, IEventSystemHandler
+public class HangarTanksListItem : DIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerExitHandler, IEventSystemHandler
 {
 	[SerializeField]
 	public Button _button;
@@ -161,6 +161,15 @@ public class HangarTanksListItem : DIBehaviour, IPointerDownHandler, IPointerExi
 	/// Leaving the item cancels the hold, so a press that slides off never turns into a drag.
 	/// </summary>
 	public void OnPointerExit(PointerEventData eventData)
+	{
+		_isPointerDown = false;
+		_dragTime = 0f;
+	}
+
+	/// <summary>
+	/// Releasing ends the hold too, so a quick click never turns into a drag.
+	/// </summary>
+	public void OnPointerUp(PointerEventData eventData)
 	{
 		_isPointerDown = false;
 		_dragTime = 0f;

@@ -189,8 +189,8 @@ public class InfoUpgradeDialog : BaseDialogController
             infoUpgradeParams.current = (_currentWeaponUpgradeRecord.damage * _currentWeaponUpgradeRecord.bulletsPerShot).ToString();
             // The next-level gain is shown only when the bar is full, a next level exists and the
             // stat improves; otherwise it is left empty.
-            infoUpgradeParams.next = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && _nextWeaponUpgradeRecord.damage > _currentWeaponUpgradeRecord.damage ? (_nextWeaponUpgradeRecord.damage - _currentWeaponUpgradeRecord.damage).ToString() : string.Empty;
-            infoUpgradeParams.nextPositive = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.damage - _currentWeaponUpgradeRecord.damage) > 0;
+            infoUpgradeParams.next = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && _nextWeaponUpgradeRecord.damage * _nextWeaponUpgradeRecord.bulletsPerShot > _currentWeaponUpgradeRecord.damage * _currentWeaponUpgradeRecord.bulletsPerShot ? (_nextWeaponUpgradeRecord.damage * _nextWeaponUpgradeRecord.bulletsPerShot - _currentWeaponUpgradeRecord.damage * _currentWeaponUpgradeRecord.bulletsPerShot).ToString() : string.Empty;
+            infoUpgradeParams.nextPositive = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.damage * _nextWeaponUpgradeRecord.bulletsPerShot - _currentWeaponUpgradeRecord.damage * _currentWeaponUpgradeRecord.bulletsPerShot) > 0;
             // Each stat reads skills under its own numeric id; add is a flat bonus and mul a
             // factor where 1 means no change.
             SkillParam.CalcValue(skillParams, 3, out var add1, out var mul1);
@@ -198,9 +198,9 @@ public class InfoUpgradeDialog : BaseDialogController
             // A factor at or below 1 with no flat bonus counts as no skill effect.
             if (Mathf.Abs(add1) > 0 || Mathf.Abs(mul1) > 1)
             {
-                // Skill gain is the flat bonus plus the extra from the factor, e.g. damage 20, mul
-                // 1.5, add 2 gives 2 + 20 x 0.5 = 12.
-                valueBySkill = add1 + _currentWeaponUpgradeRecord.damage * (mul1 - 1);
+                // Skill gain is the flat bonus plus the extra from the factor, per pellet, e.g.
+                // damage 20, mul 1.5, add 2 gives 2 + 20 x 0.5 = 12 for each bullet of the shot.
+                valueBySkill = (add1 + _currentWeaponUpgradeRecord.damage * (mul1 - 1)) * _currentWeaponUpgradeRecord.bulletsPerShot;
             }
             else
             {

@@ -308,7 +308,7 @@ public class MainMenu : DIBehaviour
         dispatch(NotificationType.MoveTopMainMenuPanel);
         dispatch(NotificationType.MoveTopTopPanel);
 
-        _lobbyLeanPitchYawSmooth.enabled = false;
+        GetLobbyLeanPitchYawSmooth.enabled = false;
         _lobbyLeanCameraDollySmooth.enabled = false;
         _hangarLeanPitchYawSmooth.enabled = false;
     }
@@ -354,7 +354,7 @@ public class MainMenu : DIBehaviour
         dispatch(NotificationType.MoveTopMainMenuPanel);
         dispatch(NotificationType.MoveTopTopPanel);
 
-        _lobbyLeanPitchYawSmooth.enabled = false;
+        GetLobbyLeanPitchYawSmooth.enabled = false;
         _lobbyLeanCameraDollySmooth.enabled = false;
         _hangarLeanPitchYawSmooth.enabled = false;
     }
@@ -364,7 +364,7 @@ public class MainMenu : DIBehaviour
         dispatch(NotificationType.MoveTopMainMenuPanel);
         dispatch(NotificationType.MoveTopTopPanel);
 
-        _lobbyLeanPitchYawSmooth.enabled = false;
+        GetLobbyLeanPitchYawSmooth.enabled = false;
         _lobbyLeanCameraDollySmooth.enabled = false;
         _hangarLeanPitchYawSmooth.enabled = false;
     }

@@ -90,8 +90,8 @@ public class TankUpgradeDialog : BaseDialogController
 
         iup = new InfoUpgradeParams();
         iup.current = (_prevWeaponUpgradeRecord.damage * _prevWeaponUpgradeRecord.bulletsPerShot).ToString();
-        iup.next = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord.damage > _prevWeaponUpgradeRecord.damage)) ? (_currentWeaponUpgradeRecord.damage - _prevWeaponUpgradeRecord.damage).ToString() : string.Empty;
-        iup.nextPositive = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && ((_currentWeaponUpgradeRecord.damage - _prevWeaponUpgradeRecord.damage) > 0));
+        iup.next = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord.damage * _currentWeaponUpgradeRecord.bulletsPerShot > _prevWeaponUpgradeRecord.damage * _prevWeaponUpgradeRecord.bulletsPerShot)) ? (_currentWeaponUpgradeRecord.damage * _currentWeaponUpgradeRecord.bulletsPerShot - _prevWeaponUpgradeRecord.damage * _prevWeaponUpgradeRecord.bulletsPerShot).ToString() : string.Empty;
+        iup.nextPositive = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && ((_currentWeaponUpgradeRecord.damage * _currentWeaponUpgradeRecord.bulletsPerShot - _prevWeaponUpgradeRecord.damage * _prevWeaponUpgradeRecord.bulletsPerShot) > 0));
         float sk_value_add;
         float sk_value_mul;
         SkillParam.CalcValue(skillParams, 3, out sk_value_add, out sk_value_mul);
@@ -100,7 +100,7 @@ public class TankUpgradeDialog : BaseDialogController
         {
             if ((Mathf.Abs(sk_value_add) > 0) || (Mathf.Abs(sk_value_mul) > 1))
             {
-                skillBaseValue = sk_value_add + _currentWeaponUpgradeRecord.damage * (sk_value_mul - 1);
+                skillBaseValue = (sk_value_add + _currentWeaponUpgradeRecord.damage * (sk_value_mul - 1)) * _currentWeaponUpgradeRecord.bulletsPerShot;
             }
             else
             {

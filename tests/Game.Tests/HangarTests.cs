@@ -122,6 +122,13 @@ public class HangarTests
         Assert.Equal("Burst Rifle", Text("InfoUpgradeScreen/Title"));
         Assert.DoesNotContain("color", Text("InfoUpgradeScreen/Params/P0/Value"));
         Assert.False(Shown("InfoUpgradeScreen/Use"));
+
+        // The gain is per shot, as the damage: 8 pellets of 8 become 8 of 9.
+        UserDBManager.userInventory.AddItem(12, 4);
+        run.Do("tap InfoUpgradeScreen/Close", "tap HangarScreen/Slots/Slot1");
+        Assert.Equal("64<color=#00B226FF>+8</color>", Text("InfoUpgradeScreen/Params/P0/Value"));
+        run.Do("tap InfoUpgradeScreen/Upgrade");
+        Assert.Equal("64<color=#00B226FF>+8</color>", Text("TankUpgradeScreen/Params/P0/Value"));
     }
 
     [Fact]

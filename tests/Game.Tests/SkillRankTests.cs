@@ -72,6 +72,9 @@ public class SkillRankTests
         run.Do("tap SkillInfoUpgradeScreen/Close", "tap Hangar", "tap HangarScreen/Slots/Slot0");
         Assert.Contains("Params/P0/Name \"Damage\"", run.Show());
         Assert.Contains("Params/P0/Skill \"1\"", run.Show());
+        // Shown per shot: the shotgun's 8 pellets each gain 1.
+        run.Do("tap InfoUpgradeScreen/Close", "tap HangarScreen/Slots/Slot1");
+        Assert.Contains("Params/P0/Skill \"8\"", run.Show());
     }
 
     [Fact]
