@@ -72,6 +72,9 @@ public class SkillRankTests
         run.Do("tap SkillInfoUpgradeScreen/Close", "tap Hangar", "tap HangarScreen/Slots/Slot0");
         Assert.Contains("Params/P0/Name \"Damage\"", run.Show());
         Assert.Contains("Params/P0/Skill \"1\"", run.Show());
+        // Shown per shot: the shotgun's 8 pellets each gain 1.
+        run.Do("tap InfoUpgradeScreen/Close", "tap HangarScreen/Slots/Slot1");
+        Assert.Contains("Params/P0/Skill \"8\"", run.Show());
     }
 
     [Fact]
@@ -108,6 +111,10 @@ public class SkillRankTests
         using var run = Start();
         Open(run, ViewName.SkillTreeScreen);
         Assert.Equal("Bg;Icon;Lock;", Item(run.Show(), "assault_reload"));
+        // Locked by skill points spent at player level 1: the info offers no Upgrade.
+        run.Do("tap assault_reload");
+        Assert.DoesNotContain("Upgrade [button]", run.Show());
+        run.Do("tap SkillInfoUpgradeScreen/Close");
 
         SetSkill("assault_damage", 2);
         run.Do("wait 0.1");
