@@ -128,9 +128,9 @@ namespace UI
         /// <summary>
         /// Closes every open dialog of the view; instant or not, it goes at once.
         /// </summary>
-        public void closeDialogByName(ViewName store, bool instant = false)
+        public void closeDialogByName(ViewName viewName, bool instant = false)
         {
-            foreach (var dialog in _dialogs.FindAll(d => d.ViewName == store))
+            foreach (var dialog in _dialogs.FindAll(d => d.ViewName == viewName))
                 removeDialog(dialog);
         }
 

@@ -24,9 +24,9 @@ namespace UI
         /// <summary>
         /// Закрывает диалог указанного типа
         /// </summary>
-        /// <param name="store">Тип закрываемого диалога</param>
+        /// <param name="viewName">Тип закрываемого диалога</param>
         /// <param name="instant">Убирать ли диалог моментально</param>
-        void closeDialogByName(ViewName store, bool instant = false);
+        void closeDialogByName(ViewName viewName, bool instant = false);
 
         GameObject addViewFromPrefab(GameObject viewPrefab);
 
