@@ -76,7 +76,7 @@ public class BaseBulletMotor : DIPhotonBehaviour
         var ray = new Ray(transform.position, transform.forward);
         RaycastHit hit;
         var maximumDistance = speed*Time.maximumDeltaTime;
-        if (Physics.Raycast(ray, out hit, maximumDistance, 1793))
+        if (Physics.Raycast(ray, out hit, maximumDistance, CustomLayers.Mask.Bullet))
         {
             _hitPosition = hit.point;
             _exploseTimer = speed > 0 ? hit.distance/speed : 0;

@@ -105,7 +105,7 @@ public class BaseDamageHandler : DIPhotonBehaviour
 
     private bool RaycastOnGround(Ray r)
     {
-        var hits = Physics.RaycastAll(r, 100.0f, 1793);
+        var hits = Physics.RaycastAll(r, 100.0f, CustomLayers.Mask.Bullet);
         RaycastHit hit = new RaycastHit();
         var isHited = false;
         var dist = 10000.0f;

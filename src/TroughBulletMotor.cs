@@ -14,7 +14,7 @@ public class TroughBulletMotor : BaseBulletMotor
         Ray r = new Ray(transform.position, transform.forward);
         RaycastHit hit;
         float maxDist = speed * Time.maximumDeltaTime;
-        if (Physics.Raycast(r, out hit, maxDist, 1793))
+        if (Physics.Raycast(r, out hit, maxDist, CustomLayers.Mask.Bullet))
         {
             var receiver = hit.collider.GetComponent<BaseDamageZone>();
 
@@ -33,7 +33,7 @@ public class TroughBulletMotor : BaseBulletMotor
             }
 
 
-            if ((1792 & (1 << hit.collider.gameObject.layer)) == 0
+            if ((CustomLayers.Mask.TroughBullet & (1 << hit.collider.gameObject.layer)) == 0
                  && receiver == null)
             {
                 lifeTime = (hit.distance / speed);
