@@ -118,8 +118,8 @@ public class BaseWeaponController : DIPhotonBehaviour
         var _params = new object[weaponSlots.Length * ParamsInSlot];
         for (var i = 0; i < weaponSlots.Length; i++)
         {
-            _params[i * 2] = i;
-            _params[i * 2 + 1] = weaponSlots[i].idWeaponUpgrade;
+            _params[i * ParamsInSlot] = i;
+            _params[i * ParamsInSlot + 1] = weaponSlots[i].idWeaponUpgrade;
         }
         if (PhotonNetwork.offlineMode)
         {
@@ -134,22 +134,22 @@ public class BaseWeaponController : DIPhotonBehaviour
     [PunRPC]
     protected void LoadWeaponRPC(object[] objects)
     {
-        if (objects == null || objects.Length == 0 || (objects.Length % 2) != 0)
+        if (objects == null || objects.Length == 0 || (objects.Length % ParamsInSlot) != 0)
         {
             Debug.LogError("Error LoadWeaponRPC");
             return;
         }
-        var slotSpecCount = objects.Length / 2;
+        var slotSpecCount = objects.Length / ParamsInSlot;
         for (var i = 0; i < slotSpecCount; i++)
         {
-            if (!(objects[i * 2] is int))
+            if (!(objects[i * ParamsInSlot] is int))
             {
                 Debug.LogError("Error LoadWeaponRPC");
                 continue;
             }
-            int slotIndex = (int)objects[i * 2];
-            string weaponPrefab = objects[i * 2 + 1] as string;
-            int weaponUpgradeId = objects[i * 2 + 1] is int ? (int)objects[i * 2 + 1] : 0;
+            int slotIndex = (int)objects[i * ParamsInSlot];
+            string weaponPrefab = objects[i * ParamsInSlot + 1] as string;
+            int weaponUpgradeId = objects[i * ParamsInSlot + 1] is int ? (int)objects[i * ParamsInSlot + 1] : 0;
             if (weaponSlots == null || slotIndex < 0 || slotIndex >= weaponSlots.Length)
             {
                 Debug.LogError("Error LoadWeaponRPC");
