@@ -36,7 +36,7 @@ public class ChooseLevelScreen : BaseDialogController
     public void OnLevel1ButtonClick()
     {
         // The four buttons map to level ids 3, 4, 5 and 6 in order.
-        _playerDataService.SelectedIdLevel = 3;
+        _playerDataService.SelectedIdLevel = (int)SceneIDType.GAME_LEVEL;
         LevelSelectedEvent();
 
         StartCoroutine(close());
@@ -44,7 +44,7 @@ public class ChooseLevelScreen : BaseDialogController
     
     public void OnLevel2ButtonClick()
     {
-        _playerDataService.SelectedIdLevel = 4;
+        _playerDataService.SelectedIdLevel = (int)SceneIDType.GAME_LEVEL2;
         LevelSelectedEvent();
 
         StartCoroutine(close());
@@ -52,7 +52,7 @@ public class ChooseLevelScreen : BaseDialogController
 
     public void OnLevel3ButtonClick()
     {
-        _playerDataService.SelectedIdLevel = 5;
+        _playerDataService.SelectedIdLevel = (int)SceneIDType.GAME_LEVEL3;
         LevelSelectedEvent();
 
         StartCoroutine(close());
@@ -60,7 +60,7 @@ public class ChooseLevelScreen : BaseDialogController
     
     public void OnLevel4ButtonClick()
     {
-        _playerDataService.SelectedIdLevel = 6;
+        _playerDataService.SelectedIdLevel = (int)SceneIDType.GAME_LEVEL4;
         LevelSelectedEvent();
 
         StartCoroutine(close());

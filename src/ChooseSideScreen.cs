@@ -26,7 +26,7 @@ public class ChooseSideScreen : BaseDialogController
         // Every level, including 3, currently uses the power plant background.
         switch (idLevel)
         {
-            case 3:
+            case (int)SceneIDType.GAME_LEVEL:
                 _backImage.sprite = _powerPlantSprite;
                 break;
             default:

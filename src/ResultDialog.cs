@@ -391,7 +391,7 @@ public class ResultDialog : BaseDialogController
 
     private IEnumerator LoadMainMenu()
     {
-        AsyncOperation asyncOp = SceneManager.LoadSceneAsync(1);
+        AsyncOperation asyncOp = SceneManager.LoadSceneAsync((int)SceneIDType.MAIN_MENU);
         while (!asyncOp.isDone)
         {
             yield return null;
