@@ -187,11 +187,11 @@ public class ResultDialog : BaseDialogController
         float winValue = 0f;
         // Fraction of the way from this rank's rating to the next, e.g. rating 1200 between 1000
         // and 1500 gives 0.4. On a win, income 100 gives a target of 0.6.
-        float currentValue = (float)(raiting - rankRaiting) / (float)(nextRankRaiting - rankRaiting);
+        float currentValue = (float)(raiting - rankRaiting) / (nextRankRaiting - rankRaiting);
         if (win)
         {
             _progressLose.SetValue(loseValue);
-            winValue = (float)(raiting - rankRaiting + income) / (float)(nextRankRaiting - rankRaiting);
+            winValue = (float)(raiting - rankRaiting + income) / (nextRankRaiting - rankRaiting);
             _progressCurrent.SetValue(currentValue);
             _progressWin.SetAndAnimateValue(currentValue, winValue);
         }
@@ -201,7 +201,7 @@ public class ResultDialog : BaseDialogController
             loseValue = currentValue;
             // On a loss the current bar animates down from the old fraction, e.g. 0.4 with income
             // 100 falls to 0.2, which can be negative.
-            currentValue = (float)(raiting - rankRaiting - income) / (float)(nextRankRaiting - rankRaiting);
+            currentValue = (float)(raiting - rankRaiting - income) / (nextRankRaiting - rankRaiting);
             _progressLose.SetValue(loseValue);
             _progressCurrent.SetAndAnimateValue(loseValue, currentValue);
         }
