@@ -20,9 +20,9 @@ public class AbilityController : DIPhotonBehaviour
 
         if (photonView.instantiationData == null) return;
 
-        // The first instantiation data item must be a boxed int weapon level, or the cast throws.
-        var weaponLevel = (int) photonView.instantiationData[0];
-        var upgradeRecord = DBManager.weaponUpgradeTable.GetRecordById<WeaponUpgradeRecord>(weaponLevel);
+        // The first instantiation data item must be a boxed int weapon upgrade id, or the cast throws.
+        var idWeaponUpgrade = (int) photonView.instantiationData[0];
+        var upgradeRecord = DBManager.weaponUpgradeTable.GetRecordById<WeaponUpgradeRecord>(idWeaponUpgrade);
 
         LoadAbilitySettings(upgradeRecord.activeAbilitySettings);
     }
