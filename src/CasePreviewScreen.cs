@@ -142,7 +142,7 @@ public class CasePreviewScreen : BaseDialogController
         
         // Scans the four slots, skipping this one. Timers are truncated to whole seconds, so a
         // timer below one second counts as idle.
-        for (int i = 0; i < 4; i++)
+        for (int i = 0; i < UserTable.ChestSlotCount; i++)
         {
             if (i != Index)
             {

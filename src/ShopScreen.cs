@@ -179,7 +179,7 @@ public class ShopScreen : BaseDialogController
         }
 
         // Slot record ids 1 to 4; a missing record is skipped and its slot is left out of the tab.
-        for (int i = 1; i <= 4; i++)
+        for (int i = 1; i <= UserTankShopSlotTable.SlotCount; i++)
         {
              var record = UserDBManager.userTankShopSlotTable.GetRecordById<UserTankShopSlotRecord>(i);
              if (record == null)
