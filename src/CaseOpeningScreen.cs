@@ -322,38 +322,38 @@ public class CaseOpeningScreen : BaseDialogController
     private void SetRarity()
     {
         var weaponRarity = _dbDataService.GetItemRarityByItemId(_currentTankUpgradeItemId);
-        Color k_Color;
-        k_Color = new Color();
+        Color rarityColor;
+        rarityColor = new Color();
         switch (weaponRarity)
         {
             case ItemRarity.Common:
                 _tankRarity.text = "COMMON WEAPON";
-                k_Color = _tankRarityCommonColor;
+                rarityColor = _tankRarityCommonColor;
                 _cardShirtUSprite.sprite = _cardShirtCommonSprite;
                 _fxFrameImage.color = _tankRarityCommonColor;
                 break;
             case ItemRarity.Uncommon:
                 _tankRarity.text = "UNCOMMON WEAPON";
-                k_Color = _tankRarityUncommonColor;
+                rarityColor = _tankRarityUncommonColor;
                 _cardShirtUSprite.sprite = _cardShirtUncommonSprite;
                 _fxFrameImage.color = _tankRarityUncommonColor;
                 break;
             case ItemRarity.Rare:
                 _tankRarity.text = "RARE WEAPON";
-                k_Color = _tankRarityRareColor;
+                rarityColor = _tankRarityRareColor;
                 _cardShirtUSprite.sprite = _cardShirtRareSprite;
                 _fxFrameImage.color = _tankRarityRareColor;
                 break;
             case ItemRarity.Epic:
                 _tankRarity.text = "EPIC WEAPON";
-                k_Color = _tankRarityEpicColor;
+                rarityColor = _tankRarityEpicColor;
                 _cardShirtUSprite.sprite = _cardShirtEpicSprite;
                 _fxFrameImage.color = _tankRarityEpicColor;
                 break;
         }
         // Alpha is forced to 1 so the label is never see-through, whatever alpha the serialized
         // colour has.
-        k_Color.a = 1;
-        _tankRarity.color = k_Color;
+        rarityColor.a = 1;
+        _tankRarity.color = rarityColor;
     }
 }
