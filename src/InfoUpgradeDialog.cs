@@ -193,7 +193,7 @@ public class InfoUpgradeDialog : BaseDialogController
             infoUpgradeParams.nextPositive = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.damage * _nextWeaponUpgradeRecord.bulletsPerShot - _currentWeaponUpgradeRecord.damage * _currentWeaponUpgradeRecord.bulletsPerShot) > 0;
             // Each stat reads skills under its own numeric id; add is a flat bonus and mul a
             // factor where 1 means no change.
-            SkillParam.CalcValue(skillParams, 3, out var add1, out var mul1);
+            SkillParam.CalcValue(skillParams, (int)SkillType.IncDamage, out var add1, out var mul1);
             float valueBySkill;
             // A factor at or below 1 with no flat bonus counts as no skill effect.
             if (Mathf.Abs(add1) > 0 || Mathf.Abs(mul1) > 1)
@@ -217,7 +217,7 @@ public class InfoUpgradeDialog : BaseDialogController
             // second, e.g. 0.25 to 0.2 s gives 5 - 4 = 1.0.
             infoUpgradeParams.next = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && _nextWeaponUpgradeRecord.timeBetweenShots < _currentWeaponUpgradeRecord.timeBetweenShots ? string.Format("{0:0.0}", 1f / _nextWeaponUpgradeRecord.timeBetweenShots - 1f / _currentWeaponUpgradeRecord.timeBetweenShots) : string.Empty;
             infoUpgradeParams.nextPositive = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (1f / _nextWeaponUpgradeRecord.timeBetweenShots - 1f / _currentWeaponUpgradeRecord.timeBetweenShots) > 0;
-            SkillParam.CalcValue(skillParams, 4, out var add2, out var mul2);
+            SkillParam.CalcValue(skillParams, (int)SkillType.DecDelayBetweenShots, out var add2, out var mul2);
             if (Mathf.Abs(add2) > 0 || Mathf.Abs(mul2) > 1)
             {
                 // Skill gain applies to the rate, not the interval: rate 4, mul 1.25 gives 1.0
@@ -235,7 +235,7 @@ public class InfoUpgradeDialog : BaseDialogController
             infoUpgradeParams.current = string.Format("{0:0.0}", _currentWeaponUpgradeRecord.headShotMul);
             infoUpgradeParams.next = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.headShotMul > _currentWeaponUpgradeRecord.headShotMul) ? string.Format("{0:0.0}", _nextWeaponUpgradeRecord.headShotMul - _currentWeaponUpgradeRecord.headShotMul) : string.Empty;
             infoUpgradeParams.nextPositive = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.headShotMul - _currentWeaponUpgradeRecord.headShotMul) > 0;
-            SkillParam.CalcValue(skillParams, 6, out var add3, out var mul3);
+            SkillParam.CalcValue(skillParams, (int)SkillType.IncHeadShotDamage, out var add3, out var mul3);
             if (Mathf.Abs(add3) > 0 || Mathf.Abs(mul3) > 1)
             {
                 valueBySkill = add3 + _currentWeaponUpgradeRecord.headShotMul * (mul3 - 1);
@@ -251,7 +251,7 @@ public class InfoUpgradeDialog : BaseDialogController
             infoUpgradeParams.current = string.Format("{0:0}", _currentWeaponUpgradeRecord.range);
             infoUpgradeParams.next = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.range > _currentWeaponUpgradeRecord.range) ? string.Format("{0:0}", _nextWeaponUpgradeRecord.range - _currentWeaponUpgradeRecord.range) : string.Empty;
             infoUpgradeParams.nextPositive = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.range - _currentWeaponUpgradeRecord.range) > 0;
-            SkillParam.CalcValue(skillParams, 7, out var add4, out var mul4);
+            SkillParam.CalcValue(skillParams, (int)SkillType.IncShotRange, out var add4, out var mul4);
             if (Mathf.Abs(add4) > 0 || Mathf.Abs(mul4) > 1)
             {
                 valueBySkill = add4 + _currentWeaponUpgradeRecord.range * (mul4 - 1);
@@ -269,7 +269,7 @@ public class InfoUpgradeDialog : BaseDialogController
             // shows -0.5; nextPositive is true only for a rise.
             infoUpgradeParams.next = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.reloadTime < _currentWeaponUpgradeRecord.reloadTime) ? string.Format("{0:0.0}", _nextWeaponUpgradeRecord.reloadTime - _currentWeaponUpgradeRecord.reloadTime) : string.Empty;
             infoUpgradeParams.nextPositive = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.reloadTime - _currentWeaponUpgradeRecord.reloadTime) > 0;
-            SkillParam.CalcValue(skillParams, 5, out var add5, out var mul5);
+            SkillParam.CalcValue(skillParams, (int)SkillType.DecReloadTime, out var add5, out var mul5);
             if (Mathf.Abs(add5) > 0 || Mathf.Abs(mul5) > 1)
             {
                 valueBySkill = add5 + _currentWeaponUpgradeRecord.reloadTime * (mul5 - 1);
@@ -298,7 +298,7 @@ public class InfoUpgradeDialog : BaseDialogController
             // negative number.
             infoUpgradeParams.next = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.delayBeforeFire < _currentWeaponUpgradeRecord.delayBeforeFire) ? string.Format("{0:0.0}", _nextWeaponUpgradeRecord.delayBeforeFire - _currentWeaponUpgradeRecord.delayBeforeFire) : string.Empty;
             infoUpgradeParams.nextPositive = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.delayBeforeFire - _currentWeaponUpgradeRecord.delayBeforeFire) > 0;
-            SkillParam.CalcValue(skillParams, 12, out var add6, out var mul6);
+            SkillParam.CalcValue(skillParams, (int)SkillType.DecDelayBeforeFire, out var add6, out var mul6);
             if (Mathf.Abs(add6) > 0 || Mathf.Abs(mul6) > 1)
             {
                 valueBySkill = add6 + _currentWeaponUpgradeRecord.delayBeforeFire * (mul6 - 1);
@@ -314,7 +314,7 @@ public class InfoUpgradeDialog : BaseDialogController
             infoUpgradeParams.current = string.Format("{0:0.0}", _currentWeaponUpgradeRecord.spreadAngleMin);
             infoUpgradeParams.next = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.spreadAngleMin < _currentWeaponUpgradeRecord.spreadAngleMin) ? string.Format("{0:0.0}", _nextWeaponUpgradeRecord.spreadAngleMin - _currentWeaponUpgradeRecord.spreadAngleMin) : string.Empty;
             infoUpgradeParams.nextPositive = _progressBar.IsFull && _nextWeaponUpgradeRecord != null && (_nextWeaponUpgradeRecord.spreadAngleMin - _currentWeaponUpgradeRecord.spreadAngleMin) > 0;
-            SkillParam.CalcValue(skillParams, 8, out var add7, out var mul7);
+            SkillParam.CalcValue(skillParams, (int)SkillType.DecSpread, out var add7, out var mul7);
             if (Mathf.Abs(add7) > 0 || Mathf.Abs(mul7) > 1)
             {
                 valueBySkill = add7 + _currentWeaponUpgradeRecord.spreadAngleMin * (mul7 - 1);

@@ -94,7 +94,7 @@ public class TankUpgradeDialog : BaseDialogController
         iup.nextPositive = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && ((_currentWeaponUpgradeRecord.damage * _currentWeaponUpgradeRecord.bulletsPerShot - _prevWeaponUpgradeRecord.damage * _prevWeaponUpgradeRecord.bulletsPerShot) > 0));
         float sk_value_add;
         float sk_value_mul;
-        SkillParam.CalcValue(skillParams, 3, out sk_value_add, out sk_value_mul);
+        SkillParam.CalcValue(skillParams, (int)SkillType.IncDamage, out sk_value_add, out sk_value_mul);
         float skillBaseValue;
         if (_currentWeaponUpgradeRecord != null)
         {
@@ -126,7 +126,7 @@ public class TankUpgradeDialog : BaseDialogController
         iup.current = string.Format("{0:0.0}", 1 / _prevWeaponUpgradeRecord.timeBetweenShots);
         iup.next = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord.timeBetweenShots < _prevWeaponUpgradeRecord.timeBetweenShots)) ? string.Format("{0:0.0}", 1 / _currentWeaponUpgradeRecord.timeBetweenShots - 1 / _prevWeaponUpgradeRecord.timeBetweenShots) : string.Empty;
         iup.nextPositive = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && ((1 / _currentWeaponUpgradeRecord.timeBetweenShots - 1 / _prevWeaponUpgradeRecord.timeBetweenShots) > 0));
-        SkillParam.CalcValue(skillParams, 4, out sk_value_add, out sk_value_mul);
+        SkillParam.CalcValue(skillParams, (int)SkillType.DecDelayBetweenShots, out sk_value_add, out sk_value_mul);
         if (_currentWeaponUpgradeRecord != null)
         {
             if ((Mathf.Abs(sk_value_add) > 0) || (Mathf.Abs(sk_value_mul) > 1))
@@ -157,7 +157,7 @@ public class TankUpgradeDialog : BaseDialogController
         iup.current = string.Format("{0:0.0}", _prevWeaponUpgradeRecord.headShotMul);
         iup.next = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord.headShotMul > _prevWeaponUpgradeRecord.headShotMul)) ? string.Format("{0:0.0}", _currentWeaponUpgradeRecord.headShotMul - _prevWeaponUpgradeRecord.headShotMul) : string.Empty;
         iup.nextPositive = ((_currentWeaponUpgradeRecord != null) && ((_currentWeaponUpgradeRecord.headShotMul - _prevWeaponUpgradeRecord.headShotMul) > 0));
-        SkillParam.CalcValue(skillParams, 6, out sk_value_add, out sk_value_mul);
+        SkillParam.CalcValue(skillParams, (int)SkillType.IncHeadShotDamage, out sk_value_add, out sk_value_mul);
         if ((Mathf.Abs(sk_value_add) > 0) || (Mathf.Abs(sk_value_mul) > 1))
         {
             skillBaseValue = sk_value_add + _currentWeaponUpgradeRecord.headShotMul * (sk_value_mul - 1);
@@ -181,7 +181,7 @@ public class TankUpgradeDialog : BaseDialogController
         iup.current = string.Format("{0:0}", _prevWeaponUpgradeRecord.range);
         iup.next = ((_currentWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord.range > _prevWeaponUpgradeRecord.range)) ? string.Format("{0:0}", _currentWeaponUpgradeRecord.range - _prevWeaponUpgradeRecord.range) : string.Empty;
         iup.nextPositive = ((_currentWeaponUpgradeRecord != null) && ((_currentWeaponUpgradeRecord.range - _prevWeaponUpgradeRecord.range) > 0));
-        SkillParam.CalcValue(skillParams, 7, out sk_value_add, out sk_value_mul);
+        SkillParam.CalcValue(skillParams, (int)SkillType.IncShotRange, out sk_value_add, out sk_value_mul);
         if ((Mathf.Abs(sk_value_add) > 0) || (Mathf.Abs(sk_value_mul) > 1))
         {
             skillBaseValue = sk_value_add + _currentWeaponUpgradeRecord.range * (sk_value_mul - 1);
@@ -205,7 +205,7 @@ public class TankUpgradeDialog : BaseDialogController
         iup.current = string.Format("{0:0.0}", _prevWeaponUpgradeRecord.reloadTime);
         iup.next = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord.reloadTime < _prevWeaponUpgradeRecord.reloadTime)) ? string.Format("{0:0.0}", _currentWeaponUpgradeRecord.reloadTime - _prevWeaponUpgradeRecord.reloadTime) : string.Empty;
         iup.nextPositive = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && ((_currentWeaponUpgradeRecord.reloadTime - _prevWeaponUpgradeRecord.reloadTime) > 0));
-        SkillParam.CalcValue(skillParams, 5, out sk_value_add, out sk_value_mul);
+        SkillParam.CalcValue(skillParams, (int)SkillType.DecReloadTime, out sk_value_add, out sk_value_mul);
         if ((Mathf.Abs(sk_value_add) > 0) || (Mathf.Abs(sk_value_mul) > 1))
         {
             skillBaseValue = sk_value_add + _currentWeaponUpgradeRecord.reloadTime * (sk_value_mul - 1);
@@ -244,7 +244,7 @@ public class TankUpgradeDialog : BaseDialogController
         iup.current = string.Format("{0:0.0}", _prevWeaponUpgradeRecord.delayBeforeFire);
         iup.next = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord.delayBeforeFire < _prevWeaponUpgradeRecord.delayBeforeFire)) ? string.Format("{0:0.0}", _currentWeaponUpgradeRecord.delayBeforeFire - _prevWeaponUpgradeRecord.delayBeforeFire) : string.Empty;
         iup.nextPositive = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && ((_currentWeaponUpgradeRecord.delayBeforeFire - _prevWeaponUpgradeRecord.delayBeforeFire) > 0));
-        SkillParam.CalcValue(skillParams, 12, out sk_value_add, out sk_value_mul);
+        SkillParam.CalcValue(skillParams, (int)SkillType.DecDelayBeforeFire, out sk_value_add, out sk_value_mul);
         if ((Mathf.Abs(sk_value_add) > 0) || (Mathf.Abs(sk_value_mul) > 1))
         {
             skillBaseValue = sk_value_add + _currentWeaponUpgradeRecord.delayBeforeFire * (sk_value_mul - 1);
@@ -268,7 +268,7 @@ public class TankUpgradeDialog : BaseDialogController
         iup.current = string.Format("{0:0.0}", _prevWeaponUpgradeRecord.spreadAngleMin);
         iup.next = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord.spreadAngleMin < _prevWeaponUpgradeRecord.spreadAngleMin)) ? string.Format("{0:0.0}", _currentWeaponUpgradeRecord.spreadAngleMin - _prevWeaponUpgradeRecord.spreadAngleMin) : string.Empty;
         iup.nextPositive = ((_prevWeaponUpgradeRecord != null) && (_currentWeaponUpgradeRecord != null) && ((_currentWeaponUpgradeRecord.spreadAngleMin - _prevWeaponUpgradeRecord.spreadAngleMin) > 0));
-        SkillParam.CalcValue(skillParams, 8, out sk_value_add, out sk_value_mul);
+        SkillParam.CalcValue(skillParams, (int)SkillType.DecSpread, out sk_value_add, out sk_value_mul);
         if ((Mathf.Abs(sk_value_add) > 0) || (Mathf.Abs(sk_value_mul) > 1))
         {
             skillBaseValue = sk_value_add + _currentWeaponUpgradeRecord.spreadAngleMin * (sk_value_mul - 1);
