@@ -107,11 +107,11 @@ public class SkillRecord : DBRecord
 		float value = GetValue (skillLevel);
 		switch (skillShowType) 
 		{
-		case 0:
+		case (int)SkillShowTypes.Simple:
 			// Invariant culture keeps the decimal point a dot, e.g. 0.15 shows as "+0.15" with
 			// type 0 and "+15%" with type 1.
 			return "+" + value.ToString (CultureInfo.InvariantCulture);
-		case 1:
+		case (int)SkillShowTypes.Percent:
 			return "+" + Mathf.RoundToInt(value * 100).ToString (CultureInfo.InvariantCulture) + "%";
 		default:
 			return string.Empty;
