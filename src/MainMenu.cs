@@ -228,8 +228,8 @@ public class MainMenu : DIBehaviour
     {
         _playerDataService.CheckNewSlots();
 
-        _tankModels = new Transform[3];
-        for (var i = 0; i < 3; i++) CreateWeapon(i);
+        _tankModels = new Transform[UserTable.WeaponSlotCount];
+        for (var i = 0; i < UserTable.WeaponSlotCount; i++) CreateWeapon(i);
 
         var showParams = Notifications.ShowDialogNotificationParams.Get(ViewName.MainMenuPanel,
             DialogCreationOptions.DisplayWithoutAnimation | DialogCreationOptions.NoShroud);
