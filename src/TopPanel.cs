@@ -177,6 +177,6 @@ public class TopPanel : BaseDialogController
 
     private void OpenBankWindow()
     {
-        dispatch(NotificationType.MainMenuEmulateClick, new object[] { MainMenuTab.Shop, 2 });
+        dispatch(NotificationType.MainMenuEmulateClick, new object[] { MainMenuTab.Shop, ShopTab.Bank });
     }
 }
