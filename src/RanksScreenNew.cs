@@ -121,7 +121,7 @@ public class RanksScreenNew : BaseDialogController
         LeanTouch.OnFingerDown += OnFingerDown;
         // Maps rank 1..N onto 0..1, e.g. rank 3 of 5 gives (3-1)/(5-1) = 0.5. Assumes at least two
         // ranks, or the divisor is zero.
-        ScrollPosition = (float)(_playerDataService.Rank - 1) / (float)(_ranksCount - 1);
+        ScrollPosition = (float)(_playerDataService.Rank - 1) / (_ranksCount - 1);
         _currenRankItem = _listItems[_playerDataService.Rank - 1];
         HideRankInfo();
         _currenRankItem.ShowInfo();

@@ -132,7 +132,7 @@ public class SkillRecord : DBRecord
 		{
 			// Geometric growth rounded to three decimals. With start 0.1, step 1.5 and level 3:
 			// 0.1 * 1.5^2 = 0.225.
-			return Mathf.Round (startValue * Mathf.Pow (stepValue, (float)(skillLevel - 1)) * 1000) / 1000;
+			return Mathf.Round (startValue * Mathf.Pow (stepValue, skillLevel - 1) * 1000) / 1000;
 		} 
 		 else if (SkillProgressType == SkillTable.SkillProgressTypes.Additive) 
 		{

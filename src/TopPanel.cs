@@ -112,7 +112,7 @@ public class TopPanel : BaseDialogController
         }
 
         // At the highest level there is no next record, so the bar is full.
-        _expBar.fillAmount = nextLevelExp > currentLevelExp ? ((float)_playerDataService.PlayerExp - (float)currentLevelExp) / (nextLevelExp - currentLevelExp) : 1f;
+        _expBar.fillAmount = nextLevelExp > currentLevelExp ? ((float)_playerDataService.PlayerExp - currentLevelExp) / (nextLevelExp - currentLevelExp) : 1f;
     }
 
     private void OnPlayerDataChanged()
