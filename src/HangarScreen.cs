@@ -28,7 +28,7 @@ public class HangarScreen : BaseDialogController
     [Inject]
     private IPlayerDataService _playerDataService;
 
-    private float _isSwipe;
+    private float _swipeDistance;
     private const float SwipeDeadZone = 15f;
 
     private float _ignoreTankDrag;
@@ -211,7 +211,7 @@ public class HangarScreen : BaseDialogController
             
             SetSlotsArrowVisible(false);
         }
-        else if (_isSwipe <= SwipeDeadZone && _playerDataService.IdWeaponUpgradeToUse == -1)
+        else if (_swipeDistance <= SwipeDeadZone && _playerDataService.IdWeaponUpgradeToUse == -1)
         {
             foreach (HangarSlot hangarSlot in _slots)
             {
@@ -324,7 +324,7 @@ public class HangarScreen : BaseDialogController
 
     private void OnTankItemClick(WeaponRecord weaponRecord)
     {
-        _isSwipe = 0f;
+        _swipeDistance = 0f;
 
         if (weaponRecord == null)
         {
@@ -487,11 +487,11 @@ public class HangarScreen : BaseDialogController
         {
             // Squared movement adds up while one finger is down and resets to 0 when no finger is
             // found, so it measures total drag since the touch began.
-            _isSwipe += LeanGesture.GetScaledDelta(fingerList).sqrMagnitude;
+            _swipeDistance += LeanGesture.GetScaledDelta(fingerList).sqrMagnitude;
         }
         else
         {
-            _isSwipe = 0f;
+            _swipeDistance = 0f;
         }
     }
 
