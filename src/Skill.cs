@@ -107,11 +107,11 @@ public class SkillRecord : DBRecord
 		float value = GetValue (skillLevel);
 		switch (skillShowType) 
 		{
-		case 0:
+		case (int)SkillShowTypes.Simple:
 			// Invariant culture keeps the decimal point a dot, e.g. 0.15 shows as "+0.15" with
 			// type 0 and "+15%" with type 1.
 			return "+" + value.ToString (CultureInfo.InvariantCulture);
-		case 1:
+		case (int)SkillShowTypes.Percent:
 			return "+" + Mathf.RoundToInt(value * 100).ToString (CultureInfo.InvariantCulture) + "%";
 		default:
 			return string.Empty;
@@ -132,7 +132,7 @@ public class SkillRecord : DBRecord
 		{
 			// Geometric growth rounded to three decimals. With start 0.1, step 1.5 and level 3:
 			// 0.1 * 1.5^2 = 0.225.
-			return Mathf.Round (startValue * Mathf.Pow (stepValue, (float)(skillLevel - 1)) * 1000) / 1000;
+			return Mathf.Round (startValue * Mathf.Pow (stepValue, skillLevel - 1) * 1000) / 1000;
 		} 
 		 else if (SkillProgressType == SkillTable.SkillProgressTypes.Additive) 
 		{
