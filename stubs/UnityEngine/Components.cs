@@ -65,9 +65,8 @@ namespace UnityEngine
         public void SetTrigger(string name)
         {
             if (events == null || !events.TryGetValue(name, out var list)) return;
-            foreach (var ev in list)
+            foreach (var e in list)
             {
-                var e = ev;
                 Engine.Schedule(e.time, this, () => { if (isActiveAndEnabled) gameObject.SendMessage(e.method, e.arg); });
             }
         }

@@ -24,9 +24,8 @@ namespace DG.Tweening
         {
             var end = getter();
             end.a = endValue;
-            var tw = new TweenerCore<Color, Color, ColorOptions>(getter, setter, end, duration, c => c,
+            return new TweenerCore<Color, Color, ColorOptions>(getter, setter, end, duration, c => c,
                 (s, e, t) => { var c = getter(); c.a = LerpFloat(s.a, e.a, t); return c; }, target);
-            return tw;
         }
     }
 
@@ -55,7 +54,7 @@ namespace DG.Tweening
         // Tweens only localPosition.x; y and z stay as they are at each step.
         public static TweenerCore<Vector3, Vector3, VectorOptions> DOLocalMoveX(this Transform target, float endValue, float duration, bool snapping = false)
         {
-            var tw = new TweenerCore<Vector3, Vector3, VectorOptions>(() => target.localPosition, v => target.localPosition = v,
+            return new TweenerCore<Vector3, Vector3, VectorOptions>(() => target.localPosition, v => target.localPosition = v,
                 new Vector3(endValue, 0f, 0f), duration, v => v,
                 (s, e, t) =>
                 {
@@ -64,7 +63,6 @@ namespace DG.Tweening
                     if (snapping) p.x = Mathf.Round(p.x);
                     return p;
                 }, target);
-            return tw;
         }
     }
 
