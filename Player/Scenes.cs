@@ -33,8 +33,8 @@ public static class Scenes
         }
         Transform[] Containers(string name, float z)
         {
-            var containers = new Transform[3];
-            for (var i = 0; i < 3; i++)
+            var containers = new Transform[UserTable.WeaponSlotCount];
+            for (var i = 0; i < UserTable.WeaponSlotCount; i++)
                 containers[i] = Part<Transform>(name + i, new Vector3(2f * (i - 1), 0f, z));
             return containers;
         }
