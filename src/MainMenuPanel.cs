@@ -64,7 +64,7 @@ public class MainMenuPanel : BaseDialogController
         var showParams = Notifications.ShowDialogNotificationParams.Get(TabScreens[(int)tab],
             DialogCreationOptions.DisplayWithoutAnimation | DialogCreationOptions.NoShroud);
         if (shopTab != null)
-            showParams.Data = new object[] { (ShopTab)(int)shopTab };
+            showParams.Data = new object[] { (ShopTab)shopTab };
         _playerDataService.MainMenuTab = tab;
         dispatch(NotificationType.ShowDialog, showParams);
         UpdateTabButtons();
